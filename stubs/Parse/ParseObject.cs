@@ -69,8 +69,8 @@ namespace Parse
 		{
 			var key = (GetType(), propertyName);
 			if (!fieldNames.TryGetValue(key, out var field))
-				fieldNames[key] = field = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-					.GetCustomAttribute<ParseFieldNameAttribute>().name;
+				fieldNames[key] = field = GetType().GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+					.First(p => p.Name == propertyName && p.GetIndexParameters().Length == 0).GetCustomAttribute<ParseFieldNameAttribute>().name;
 			return field;
 		}
 

@@ -16,12 +16,31 @@ public class TableViewCell : MonoBehaviour
 
 public class TableView : MonoBehaviour
 {
-	public ITableViewDataSource dataSource { get; set; }
+	ITableViewDataSource source;
+	bool requiresReload;
 	readonly List<TableViewCell> cells = new List<TableViewCell>();
+
+	// A new data source is laid out on the next update.
+	public ITableViewDataSource dataSource
+	{
+		get { return source; }
+		set
+		{
+			source = value;
+			requiresReload = true;
+		}
+	}
+
+	void Update()
+	{
+		if (requiresReload)
+			ReloadData();
+	}
 
 	// Old cells are detached at once (so they no longer count as children) and destroyed.
 	public void ReloadData()
 	{
+		requiresReload = false;
 		foreach (TableViewCell cell in cells)
 		{
 			if (cell)

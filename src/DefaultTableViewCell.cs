@@ -1,0 +1,7 @@
+using UnityEngine.UI;
+
+public class DefaultTableViewCell : TableViewCell
+{
+	public Text text;
+	public Button cell;
+}

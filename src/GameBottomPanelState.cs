@@ -1,0 +1,6 @@
+public enum GameBottomPanelState
+{
+	None,
+	SkipShuffle,
+	PlayCancel
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IGridDataSource
+{
+	void SetupCell(GameObject cellGO, int index);
+}

@@ -1,0 +1,6 @@
+public enum NotificationType
+{
+	Game,
+	DailyBonus,
+	Gift
+}

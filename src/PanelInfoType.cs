@@ -1,0 +1,7 @@
+public enum PanelInfoType
+{
+	Message,
+	Help,
+	WonCoins,
+	WonPotions
+}

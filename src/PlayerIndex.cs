@@ -1,0 +1,7 @@
+public enum PlayerIndex
+{
+	FirstPlayer,
+	SecondPlayer,
+	Opponent,
+	Current
+}
