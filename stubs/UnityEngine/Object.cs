@@ -188,7 +188,7 @@ namespace UnityEngine
 				{
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.Name.Contains('<') && !engineType)
 						continue;
-					if (engineType || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType))
+					if ((engineType || f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType))
 						yield return f;
 				}
 			}

@@ -38,6 +38,7 @@ namespace UnityEngine.UI
 
 	public class Button : Behaviour
 	{
+		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent
 		{
 		}
@@ -53,6 +54,7 @@ namespace UnityEngine.UI
 
 	public class InputField : Behaviour
 	{
+		[System.Serializable]
 		public class OnChangeEvent : UnityEvent<string>
 		{
 		}
