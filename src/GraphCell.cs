@@ -10,6 +10,8 @@ public class GraphCell : TableViewCell
 	private Image bar;
 	[SerializeField]
 	private Button button;
+	[SerializeField]
+	private Text playerName;
 
 	void Awake()
 	{
@@ -19,6 +21,7 @@ public class GraphCell : TableViewCell
 	public void Init(Player player)
 	{
 		Opponent opponent = Singleton<OpponentsManager>.Instance.GetOpponentByPlayer(player);
+		playerName.text = player.DisplayedName;
 		int maxGamesPlayed = FavouriteOpponentsGraph.maxGamesPlayed;
 		bar.fillAmount = maxGamesPlayed == 0 ? 0f : (float)(opponent.wonCount + opponent.lostCount) / maxGamesPlayed;
 		button.onClick.AddListener(() => FavouriteOpponentsGraph.instance.ShowStats(player, bar, opponent.wonCount, opponent.lostCount));

@@ -32,7 +32,7 @@ sealed class Sandbox : AssemblyLoadContext
 
 	public dynamic Get(string type, string member)
 	{
-		MemberInfo m = Type(type).GetMember(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)[0];
+		MemberInfo m = Type(type).GetMember(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy)[0];
 		return m is FieldInfo f ? f.GetValue(null) : ((PropertyInfo)m).GetValue(null);
 	}
 
@@ -53,6 +53,12 @@ sealed class Sandbox : AssemblyLoadContext
 		foreach (string command in commands)
 			Type("Host").GetMethod("Execute").Invoke(host, new object[] { command });
 		return output.ToString();
+	}
+
+	// The texts a show prints under that object name, in screen order.
+	public List<string> Shown(string name)
+	{
+		return Run("show").Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).ToList();
 	}
 
 	public static bool IsWord(string word)

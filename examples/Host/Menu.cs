@@ -154,7 +154,7 @@ public static partial class Scenes
 		GameObject graph = Node("FavouritesGraph", parent);
 		GameObject bar = Node("GraphBar", prefabs);
 		GameObject barCell = Node("Cell", bar.transform);
-		Add<GraphCell>(barCell, "bar", Add<Image>(barCell), "button", Add<Button>(barCell));
+		Add<GraphCell>(barCell, "bar", Add<Image>(barCell), "button", Add<Button>(barCell), "playerName", Label("Opponent", barCell.transform));
 		GameObject stats = Node("Stats", graph.transform, 0, 0, false);
 		Add<FavouriteOpponentsGraphStats>(stats, "tTotalCount", Label("Total", stats.transform), "tWonCount", Label("Won", stats.transform),
 			"tWonPercent", Label("WonPercent", stats.transform), "tLostCount", Label("Lost", stats.transform), "tLostPercent", Label("LostPercent", stats.transform));
@@ -195,7 +195,9 @@ public static partial class Scenes
 		Wire("SHOW ADS", profile, "NoAds.ShowAds", noAds.ShowAds);
 		Wire("REMOVE ADS", profile, "NoAds.TryHideAds", noAds.TryHideAds);
 		Wire("RESTORE PURCHASES", profile, "Purchaser.RestorePurchases", () => Purchaser.instance.RestorePurchases());
-		Wire("LOG IN WITH FACEBOOK", profile, "LoginController.LoginWithFB", Add<LoginController>(Node("Login", profile)).LoginWithFB);
+		LoginController login = Add<LoginController>(Node("Login", profile));
+		Events(login, "OnLoginSucceed").AddListener(() => { if (login) SceneLoader.SLoadScene("2"); });
+		Wire("LOG IN WITH FACEBOOK", profile, "LoginController.LoginWithFB", login.LoginWithFB);
 	}
 
 	static void Friends(Transform friends, FBFriendCell cellPrefab, Activator bets, Activator friendsTab)
@@ -207,9 +209,8 @@ public static partial class Scenes
 		SearchFriendManager manager = Add<SearchFriendManager>(search);
 		foreach (string letter in new[] { "", "", "." }.Concat(Enumerable.Range('A', 26).Select(c => ((char)c).ToString())).Append("#"))
 		{
-			Button button = Wire(letter, search.transform, "SearchFriendManager.OnLetterPressed", null, letter);
-			Text text = button.transform.GetChild(0).GetComponent<Text>();
-			button.onClick.AddListener(() => manager.OnLetterPressed(text));
+			Text text = null;
+			text = Wire(letter, search.transform, "SearchFriendManager.OnLetterPressed", () => manager.OnLetterPressed(text), letter).transform.GetChild(0).GetComponent<Text>();
 		}
 		InputField filter = Add<InputField>(Node("SearchField", friends));
 		filter.onValueChanged.AddListener(manager.OnChangeSearchFilter);

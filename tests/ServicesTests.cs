@@ -1,0 +1,189 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+public class ServicesTests
+{
+	const string Me = "10150000000000001", BellaUrl = "https://photos.example/bella-test.jpg";
+
+	// Sandbox.SelectedGame looks up the inherited static Instance without FlattenHierarchy.
+	static dynamic Selected(Sandbox game)
+	{
+		return ((dynamic)game.Type("GamesManager").GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null)).GetSelectedGame();
+	}
+
+	static int Pref(Sandbox game, string key, int unset = 0)
+	{
+		return game.Call("UnityEngine.PlayerPrefs", "GetInt", key, unset);
+	}
+
+	static void Pay(Sandbox game)
+	{
+		game.Call("UnityEngine.Purchasing.UnityPurchasing", "PayNextPurchase");
+	}
+
+	static int Ads(Sandbox game)
+	{
+		return game.Get("UnityEngine.Advertisements.Advertisement", "shownCount");
+	}
+
+	static Dictionary<string, object> User(Sandbox game, string username)
+	{
+		return game.Rows("_User").Single(u => (string)u.GetValueOrDefault("username") == username);
+	}
+
+	// A sent notification, counted back from the newest: its receiver, its text and its data.
+	static (string to, string text, IDictionary data) Sent(Sandbox game, int back = 1)
+	{
+		List<Dictionary<string, object>> outbox = game.Get("OneSignal", "outbox");
+		Dictionary<string, object> sent = outbox[outbox.Count - back];
+		return (((IList)sent["include_player_ids"])[0] as string, ((IDictionary)sent["contents"])["en"] as string, (IDictionary)sent["data"]);
+	}
+
+	[Fact]
+	public void ShopGrantsOnlyPaidPurchasesAndAdsStopOnceRemoved()
+	{
+		var game = new Sandbox();
+		game.PassAndPlay();
+		game.Run("tap GameBottomPanel.OnSkipPressed");
+		Assert.Equal(1, Ads(game));
+
+		game.Run("tap SceneLoader.LoadScene 2", "tap MoreController.OnShopPressed");
+		Assert.Equal(new[] { "200 Coins - $0.99", "1200 Coins - $4.99", "5 Potions - $0.99", "20 Potions - $2.99", "0 Ads - $1.99" }, game.Shown("Offer"));
+		game.Run("press 1200 Coins");
+		Assert.Equal("100", game.Shown("Coins").Single());
+		Pay(game);
+		game.Run("press 200 Coins");
+		Pay(game);
+		game.Run("press 5 Potions", "tap Activator.SetStateWithDelay profile", "tap Purchaser.RestorePurchases");
+		Assert.Equal("300", game.Shown("Coins").Single());
+		Assert.Equal("8 POTIONS", game.Shown("Potions").Single());
+		Assert.Equal(300, Convert.ToInt32(game.Rows("_User").Single()["coins"]));
+
+		game.Run("tap NoAds.TryHideAds");
+		Assert.Equal("YES PLEASE - $1.99", game.Shown("Price").Single());
+		game.Run("tap NoAds.OnDisableAds");
+		Assert.True(game.Get("AdManager", "shouldShowAds"));
+		Pay(game);
+		game.Run("tap NoAds.OnDisableAds", "tap GameObject.SetActive shop", "tap Activator.SetStateWithDelay gifts", "tap NoPotionPanel.OnGetPotion");
+		Assert.False(game.Get("AdManager", "shouldShowAds"));
+		Assert.Equal(1, Pref(game, "ShouldShowAds"));
+		Assert.Empty(game.Shown("Price"));
+		Assert.Equal(4, game.Shown("Offer").Count);
+		Assert.DoesNotContain(game.Shown("Offer"), o => o.Contains("Ads"));
+
+		game.Run("tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay", "wait 1", "tap GameBottomPanel.OnSkipPressed");
+		Assert.Equal(1, Ads(game));
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay profile", "tap NoAds.ShowAds");
+		Assert.True(game.Get("AdManager", "shouldShowAds"));
+		Assert.Equal(2, Pref(game, "ShouldShowAds"));
+
+		game.Get("ModalWindowManager", "instance").ShowRateUs();
+		game.Run("press RATE US", "press DON'T SHOW AGAIN", "tap PopUpTransition.Hide RateUsPopup");
+		Assert.Equal(new[] { "http://rate-link.example/app" }, (IEnumerable<string>)game.Get("UnityEngine.Application", "openedURLs"));
+		game.Get("ModalWindowManager", "instance").ShowRateUs();
+		Assert.DoesNotContain("RATE US", game.Shown("Label"));
+	}
+
+	[Fact]
+	public void NotificationsReachTheOpponentsDeviceAndOpenWhatTheyAnnounce()
+	{
+		var game = new Sandbox();
+		game.Run("tap LoginController.LoginWithFB", "wait 2");
+		string device = (string)User(game, Me)["oneSignalId"];
+		Assert.False(string.IsNullOrEmpty(device));
+
+		game.Call("OneSignalController", "SendSentGiftNotification", BellaUrl);
+		game.Run("tap Activator.SetStateWithDelay fbfriends", "press Bella Test");
+		Assert.Empty(game.Get("OneSignal", "outbox"));
+		game.Call("Parse.ParseServer", "Set", "_User", (string)User(game, BellaUrl)["objectId"], "oneSignalId", "bella-device");
+		game.Run("press JACKPOT:25", "wait 1");
+		var challenge = Sent(game);
+		Assert.Equal(("bella-device", "It's a Spell-Off!\nAlex Sample has challenged you to a Word Duel!", Selected(game).ObjectId), (challenge.to, challenge.text, challenge.data["gameID"]));
+
+		game.Run("drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42");
+		// The server clock runs a day behind while the turn is saved, so Bella's day to answer is over at once and the player wins.
+		game.Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, TimeSpan.FromDays(-1));
+		game.Run("tap GameBottomPanel.OnPlayPressed", "wait 2");
+		Assert.Equal("bella-device", Sent(game, 2).to);
+		Assert.StartsWith("Hey, Wizard!", Sent(game, 2).text);
+		Assert.Equal("bella-device", Sent(game).to);
+		Assert.StartsWith("Oh no! Alex Sample just beat you", Sent(game).text);
+		Assert.Equal(115, Convert.ToInt32(User(game, Me)["coins"]));
+
+		game.Call("OneSignalController", "SendSentGiftNotification", BellaUrl);
+		game.Run("wait 1");
+		Assert.Equal(("bella-device", "Gift"), (Sent(game).to, Sent(game).data["notificationType"]));
+
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay", "wait 1");
+		string own = Selected(game).ObjectId;
+		Assert.Equal((device, own), (Sent(game).to, Sent(game).data["gameID"]));
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay profile", "tap OneSignalController.SetSubscriptionState false");
+		Assert.Equal(0, Pref(game, "SubscriptionEnabled", 1));
+		Assert.Contains("no notification for this device", game.Run("push"));
+		game.Run("tap OneSignalController.SetSubscriptionState true", "push", "wait 1");
+		Assert.Equal(1, Pref(game, "SubscriptionEnabled", 1));
+		Assert.Contains("scene 4", game.Run("show"));
+		Assert.Equal(own, Selected(game).ObjectId);
+
+		game.Call("OneSignalController", "SendSentGiftNotification", Me);
+		game.Run("tap SceneLoader.LoadScene 2", "push", "wait 3");
+		Assert.Equal("GIFTS", game.Shown("GiftsTitle").Single());
+	}
+
+	[Fact]
+	public void FacebookFriendsAreListedFilteredAndChallenged()
+	{
+		var game = new Sandbox();
+		game.Run("tap LoginController.LoginWithFB", "wait 2", "tap Activator.SetStateWithDelay fbfriends");
+		Assert.Equal(new[] { "Anna Example", "Bella Test", "Bruno Sample", "Carla Demo", "Chris Demo", "Dmitri Example", "Dora Mock", "Felix Test", "Zoe Mock" }, game.Shown("Name"));
+
+		object content = game.Type("SearchFriendManager").GetField("content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Get("SearchFriendManager", "instance"));
+		Func<float> scrolled = () => ((dynamic)content).anchoredPosition.y;
+		Assert.Contains("no button", game.Run("tap SearchFriendManager.OnLetterPressed E"));
+		Assert.Equal(0, scrolled());
+		game.Run("tap SearchFriendManager.OnLetterPressed D");
+		Assert.True(scrolled() > 0);
+
+		game.Run("type SearchField mo");
+		Assert.Equal(new[] { "Carla Demo", "Chris Demo", "Dora Mock", "Zoe Mock" }, game.Shown("Name"));
+		game.Run("press Chris Demo");
+		Assert.Empty(game.Shown("Bet"));
+
+		game.Run("type SearchField", "press Bella Test");
+		Dictionary<string, object> bella = User(game, BellaUrl);
+		Assert.Equal("Bella Test", bella["displayedName"]);
+		Assert.Equal(new[] { "Bella Test", "OPPONENT" }, game.Shown("Name").Concat(game.Shown("Header")));
+		Assert.Equal(4, game.Shown("Bet").Count);
+		game.Run("press JACKPOT:120", "wait 1");
+		Assert.Equal(bella["objectId"], Selected(game).Player2);
+		Assert.Equal(50, Convert.ToInt32(User(game, Me)["coins"]));
+	}
+
+	[Fact]
+	public void ChatMessagesAreKeptOnEachPlayersChatRow()
+	{
+		var game = new Sandbox();
+		game.PassAndPlay();
+		dynamic hello = game.New("Message"), reply = game.New("Message");
+		hello.playerIndex = 1;
+		hello.text = "hello";
+		reply.playerIndex = 2;
+		reply.text = "well met";
+		Selected(game).GetChat().AddMessage(hello);
+		game.Run("tap GameBottomPanel.OnSkipPressed");
+		Selected(game).GetChat().AddMessage(reply);
+		DateTime before = game.Rows("Chat").Max(r => ((DateTime)r["initialDate"]).ToUniversalTime());
+		Selected(game).GetChat(1).UpdateInitialDate();
+
+		Dictionary<string, object> row = game.Rows("Game").Single();
+		Func<string, Dictionary<string, object>> chat = id => game.Rows("Chat").Single(c => (string)c["objectId"] == id);
+		Assert.Contains("\"text\":\"hello\"", (string)chat((string)row["chat1"])["messages"]);
+		Assert.Contains("\"text\":\"well met\"", (string)chat((string)row["chat2"])["messages"]);
+		Assert.DoesNotContain("well met", (string)chat((string)row["chat1"])["messages"]);
+		Assert.True(((DateTime)chat((string)row["chat1"])["initialDate"]).ToUniversalTime() > before);
+	}
+}
