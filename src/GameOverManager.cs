@@ -8,7 +8,7 @@ public class GameOverManager: MonoBehaviour {
 	bool wasRewarded;
 
 	void OnEnable() {
-		// Reset on each enable, so a reward is granted at most once while the panel stays enabled.
+		// Reset on each enable, so a completed game is handled at most once while the panel stays enabled.
 		wasRewarded = false;
 		EventManager.OnGameCompleted += GameCompleted;
 	}
@@ -18,6 +18,10 @@ public class GameOverManager: MonoBehaviour {
 	}
 
 	public void GameCompleted(Game game) {
+		if (wasRewarded) {
+			return;
+		}
+		wasRewarded = true;
 		if (gameOverPanel != null) {
 			gameOverPanel.SetActive(true);
 		}
@@ -42,8 +46,7 @@ public class GameOverManager: MonoBehaviour {
 		if (!GameSessionManager.IsPassAndPlayMode()) {
 			// Only the winner adds the reward to coins, earned coins and league score, then
 			// notifies the opponent.
-			if (!wasRewarded && GameSessionManager.GameWinnerIndex() == GameSessionManager.GetPlayerIndex()) {
-				wasRewarded = true;
+			if (GameSessionManager.GameWinnerIndex() == GameSessionManager.GetPlayerIndex()) {
 				int winCoins = Bet.GetBetById(Singleton<GamesManager>.Instance.GetSelectedGame().BetId).Reward;
 		 		Debug.Log("[GameOver] Add bet: " + winCoins);
 				Player.GetCurrentPlayer().Coins += winCoins;

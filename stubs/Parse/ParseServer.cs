@@ -184,7 +184,7 @@ namespace Parse
 		internal static object Call(string name, IDictionary<string, object> p)
 		{
 			if (name == "GetDate")
-				return Now;
+				return Now.ToUniversalTime();
 			object token = null;
 			p?.TryGetValue("X-Parse-Session-Token", out token);
 			var me = UserBySession(token as string) ?? throw new Exception("Invalid session token.");
@@ -231,7 +231,7 @@ namespace Parse
 		static Row CreateNewGame(Row me, string opponentId, string betId)
 		{
 			var waiting = opponentId == null ? Table("Game").FirstOrDefault(g => g.Fields.GetValueOrDefault("player2") == null
-				&& (string)g.Fields.GetValueOrDefault("player1") != me.Id) : null;
+				&& (string)g.Fields.GetValueOrDefault("player1") != me.Id && Equals(g.Fields.GetValueOrDefault("betId"), betId)) : null;
 			if (waiting != null)
 				return Update(waiting, new Dictionary<string, object> { ["player2"] = me.Id });
 			Func<Pointer> chat = () => new Pointer { ClassName = "Chat", Id = Insert("Chat", new Dictionary<string, object> {

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+public class GameFlowTests
+{
+	static dynamic Me(Sandbox game) => game.Call("Player", "GetCurrentPlayer");
+
+	static dynamic Games(Sandbox game) => game.Type("GamesManager").BaseType.GetProperty("Instance").GetValue(null);
+
+	static Dictionary<string, object> Row(Sandbox game, string className, string id) => game.Rows(className).Single(r => (string)r["objectId"] == id);
+
+	static void Set(Sandbox game, string className, string id, string field, object value) => game.Call("Parse.ParseServer", "Set", className, id, field, value);
+
+	// A player made by the server's CreateUser, as when the game invites a Facebook friend.
+	static string User(Sandbox game, string name, string device = null)
+	{
+		game.Call("Parse.ParseServer", "Call", "CreateUser", new Dictionary<string, object> { ["X-Parse-Session-Token"] = Me(game).SessionToken, ["email"] = name, ["password"] = "pw", ["displayedName"] = name, ["photoLink"] = name });
+		string id = (string)game.Rows("_User").Single(r => (string)r["username"] == name)["objectId"];
+		if (device != null)
+			Set(game, "_User", id, "oneSignalId", device);
+		return id;
+	}
+
+	// A game that player1 starts in a session of their own; without player2 it waits for a random opponent.
+	static string NewGame(Sandbox game, string player1, string player2, string bet = "Bet0000002")
+	{
+		game.Call("Parse.ParseServer", "Call", "CreateNewGame", new Dictionary<string, object> { ["X-Parse-Session-Token"] = game.Call("Parse.ParseServer", "NewSession", player1), ["opponentId"] = player2, ["betId"] = bet });
+		return (string)game.Rows("Game").Last()["objectId"];
+	}
+
+	// The newest notification as "message > receiver > game".
+	static string Sent(Sandbox game)
+	{
+		Dictionary<string, object> n = ((List<Dictionary<string, object>>)game.Get("OneSignal", "outbox")).Last();
+		return ((Dictionary<string, string>)n["contents"])["en"] + " > " + string.Join(",", (List<string>)n["include_player_ids"]) + " > " + ((Dictionary<string, string>)n["data"])["gameID"];
+	}
+
+	static object TileColour(Sandbox game, int cell)
+	{
+		object slot = game.Get("LetterPad", "instance").grid.cells[cell];
+		MethodInfo find = slot.GetType().GetMethods().First(m => m.Name == "GetComponentInChildren" && m.IsGenericMethod && m.GetParameters().Length == 0);
+		return ((dynamic)find.MakeGenericMethod(game.Type("UnityEngine.UI.Text")).Invoke(slot, null)).color;
+	}
+
+	[Fact]
+	public void GamesListGroupsTheGamesFollowsTheServerAndOpensAGame()
+	{
+		var game = new Sandbox();
+		game.PassAndPlay();
+		string me = Me(game).ObjectId, anna = User(game, "Anna"), bob = User(game, "Bob");
+		NewGame(game, me, anna);
+		string theirs = NewGame(game, bob, me);
+		Set(game, "Game", NewGame(game, me, bob), "isCompleted1", true);
+		game.Run("tap SceneLoader.LoadScene 2", "wait 2");
+		Assert.Equal(new[] { "YOUR TURN", "THEIR TURN", "PASS AND PLAY" }, game.Shown("Group"));
+		Assert.Equal(new[] { "Anna", "Bob", (string)Me(game).DisplayedName }, game.Shown("OpponentName"));
+
+		Set(game, "Game", theirs, "score1", 7);
+		Set(game, "Game", theirs, "playerIndex", 2);
+		game.Run("wait 2");
+		Assert.Equal(new[] { "YOUR TURN", "PASS AND PLAY" }, game.Shown("Group"));
+		Assert.Equal(new[] { "0", "7", "0" }, game.Shown("OpponentScore"));
+
+		game.Run("press Bob");
+		Assert.StartsWith("scene 4", game.Run("show"));
+		Assert.Equal(theirs, (string)Games(game).GetSelectedGame().ObjectId);
+		Assert.Equal(new[] { "7" }, game.Shown("Score1"));
+	}
+
+	[Fact]
+	public void NewGameChecksTheCoinsTakesTheRateNotifiesAndOpensTheBoard()
+	{
+		var game = new Sandbox();
+		game.SignIn();
+		string me = Me(game).ObjectId, name = Me(game).DisplayedName, rival = User(game, "Rival", "rival-device");
+		NewGame(game, User(game, "Zed"), null, "Bet0000004");
+		string waiting = NewGame(game, rival, null);
+
+		game.Run("tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press JACKPOT:1200");
+		Assert.Equal(new[] { "You don't have enough coins" }, game.Shown("InfoText"));
+		Assert.Equal(2, game.Rows("Game").Count);
+
+		game.Run("press OK", "press JACKPOT:120");
+		Assert.Equal(me, Row(game, "Game", waiting)["player2"]);
+		Assert.Equal(50, Row(game, "_User", me)["coins"]);
+		Assert.Equal("It's a Spell-Off!\n" + name + " has challenged you to a Word Duel! > rival-device > " + waiting, Sent(game));
+		Assert.Equal(new[] { "Rival" }, game.Shown("Name1"));
+
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "press Rival", "press JACKPOT:25");
+		Dictionary<string, object> challenge = game.Rows("Game").Last();
+		Assert.Equal(new object[] { me, rival, "Bet0000001" }, new[] { challenge["player1"], challenge["player2"], challenge["betId"] });
+		Assert.Equal(40, Row(game, "_User", me)["coins"]);
+		Assert.EndsWith("> rival-device > " + challenge["objectId"], Sent(game));
+		Assert.Equal(new[] { name }, game.Shown("Name1"));
+
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay");
+		Dictionary<string, object> passAndPlay = game.Rows("Game").Last();
+		Assert.Equal(new object[] { me, me }, new[] { passAndPlay["player1"], passAndPlay["player2"] });
+		Assert.Equal(40, Row(game, "_User", me)["coins"]);
+		Assert.Equal(passAndPlay["objectId"], (string)Games(game).GetSelectedGame().ObjectId);
+		Assert.StartsWith("scene 4", game.Run("show"));
+	}
+
+	[Fact]
+	public void OtherPlayersMoveAppearsOnTheOpenBoardAndTheTimerEndsTheGame()
+	{
+		var game = new Sandbox();
+		game.SignIn();
+		string me = Me(game).ObjectId, id = NewGame(game, User(game, "Bob"), me);
+		game.Run("wait 2", "press Bob");
+		string pad = game.Board().pad;
+		Assert.StartsWith("23:59:", game.Shown("TimeLeft").Single());
+		Assert.Contains("no button", game.Run("tap GameBottomPanel.OnSkipPressed"));
+
+		string move = "{\"playerIndex\":1,\"letters\":[\"P\",\"L\",\"A\",\"N\",\"E\",\"T\"],\"actions\":["
+			+ string.Join(",", pad.Select((letter, i) => "{\"position\":" + (37 + i) + ",\"value\":\"" + letter + "\"}")) + "]}";
+		Set(game, "Game", id, "data", ((string)Row(game, "Game", id)["data"]).Replace("\"turns\":[]", "\"turns\":[" + move + "]"));
+		Set(game, "Game", id, "score1", 6);
+		Set(game, "Game", id, "playerIndex", 2);
+		game.Run("wait 2");
+		(string[] board, string refilled) = game.Board();
+		Assert.Equal(pad, board[4].Substring(1, 6));
+		Assert.Equal("PLANET", refilled);
+		Assert.Equal(new[] { "6" }, game.Shown("Score1"));
+		Assert.Equal(1, (int)game.Get("ModelHelper", "model").cells[40].playerindex);
+		Assert.Equal((object)game.Call("GameSessionManager", "GetPlayerColorConfig", 1, null).text, TileColour(game, 40));
+
+		game.Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, -TimeSpan.FromDays(1) - TimeSpan.FromMinutes(1));
+		game.Run("tap GameBottomPanel.OnSkipPressed");
+		Assert.Equal(new[] { "00:00:00" }, game.Shown("TimeLeft"));
+		Assert.Equal(new[] { "YOU WON!" }, game.Shown("Title"));
+		Assert.Equal(true, Row(game, "Game", id)["isCompleted2"]);
+	}
+
+	[Fact]
+	public void WinningAt25PaysTheBetAndOffersFavouriteRematchAndResign()
+	{
+		var game = new Sandbox();
+		game.SignIn();
+		string me = Me(game).ObjectId, name = Me(game).DisplayedName, bob = User(game, "Bob", "bob-device"), id = NewGame(game, me, bob);
+		Set(game, "Game", id, "score1", 19);
+		game.Run("wait 2", "press Bob", "drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42", "tap GameBottomPanel.OnPlayPressed", "wait 5");
+
+		Dictionary<string, object> player = Row(game, "_User", me);
+		Assert.Equal(new object[] { 220, 120, 120 }, new[] { player["coins"], player["coinsEarned"], player["leagueScore"] });
+		Assert.Equal(100, (int)Me(game).RankScore);
+		Assert.Contains("{\"id\":\"" + bob + "\",\"isFavorite\":false,\"wonCount\":1,\"lostCount\":0}", (string)player["opponents"]);
+		Assert.Equal(true, Row(game, "Game", id)["isCompleted1"]);
+		Assert.Equal("Oh no! " + name + " just beat you :(\nWhy not ask for a rematch? > bob-device > " + id, Sent(game));
+		string shown = game.Run("show");
+		foreach (string text in new[] { "Title: YOU WON!", "FinalScore: 25", "Played1: 6", "Longest1: 6", "Label: REMATCH" })
+			Assert.Contains(text, shown);
+		Assert.DoesNotContain("Favourite:", shown);
+
+		game.Run("tap GameOver.SetOpponentAsFavourite");
+		Assert.Equal(new[] { "FAVOURITE" }, game.Shown("Favourite"));
+		Assert.Contains("\"isFavorite\":true", (string)Row(game, "_User", me)["opponents"]);
+		game.Run("tap GameOver.SetOpponentAsFavourite");
+		Assert.Empty(game.Shown("Favourite"));
+
+		game.Run("press REMATCH");
+		Dictionary<string, object> rematch = game.Rows("Game").Last();
+		Assert.Equal(new object[] { me, bob, "Bet0000002" }, new[] { rematch["player1"], rematch["player2"], rematch["betId"] });
+		Assert.Equal(170, Row(game, "_User", me)["coins"]);
+		Assert.Equal(rematch["objectId"], (string)Games(game).GetSelectedGame().ObjectId);
+
+		game.Run("tap GameOverManager.OnGameResigned");
+		Assert.Equal(true, Row(game, "Game", (string)rematch["objectId"])["isCompleted1"]);
+		Assert.StartsWith("scene 2", game.Run("show"));
+		Assert.Equal(100, Row(game, "_User", me)["rankScore"]);
+	}
+
+	[Fact]
+	public void WinnerIsFirstTo25ElseTheOneNotToMove()
+	{
+		var game = new Sandbox();
+		int Winner(int score1, int score2, int toMove)
+		{
+			dynamic g = game.New("Game");
+			g.Score1 = score1;
+			g.Score2 = score2;
+			g.PlayerIndex = toMove;
+			return game.Call("GameSessionManager", "GameWinnerIndex", g);
+		}
+		Assert.Equal(1, Winner(25, 10, 2));
+		Assert.Equal(2, Winner(25, 25, 1));
+		Assert.Equal(2, Winner(12, 20, 1));
+		Assert.Equal(1, Winner(20, 12, 2));
+	}
+
+	[Fact]
+	public void RankScoreGoesUpOrDown100ButNotBelowZero()
+	{
+		var game = new Sandbox();
+		game.SignIn();
+		dynamic me = Me(game), g = game.New("Game"), manager = ((dynamic)System.Activator.CreateInstance(game.Type("UnityEngine.GameObject"), "Rules")).AddComponent(game.Type("GameOverManager"));
+		g.Player1 = me.ObjectId;
+		g.Player2 = "Rival00001";
+		Games(game).SetSelectGame(g);
+		int Rank(int before, bool won)
+		{
+			me.RankScore = before;
+			g.Score1 = won ? 25 : 0;
+			g.Score2 = won ? 0 : 25;
+			game.Type("GameOverManager").GetMethod("CalculateRankScore", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
+			return me.RankScore;
+		}
+		Assert.Equal(100, Rank(0, true));
+		Assert.Equal(50, Rank(150, false));
+		Assert.Equal(0, Rank(60, false));
+	}
+}
