@@ -89,7 +89,7 @@ public static class LeagueManager
 	public static bool ShouldShowHeaderForRow(int row)
 	{
 		List<int> scores = GetParticipants().ConvertAll(participant => participant.LeagueScore);
-		return row == 0 || row == GetLastMoveUp(scores) || row == GetLastMoveDown(scores) - 1;
+		return row == 0 || row == GetLastMoveUp(scores) || row == GetLastMoveDown(scores);
 	}
 
 	public static string GetNextLeagueName(League value)
@@ -133,7 +133,7 @@ public static class LeagueManager
 		{
 			return moveUp + 1;
 		}
-		while (scores[lastMoveDown] == scores[scores.Count - 10] && moveUp < lastMoveDown - 1)
+		while (scores[lastMoveDown - 1] == scores[scores.Count - 10] && moveUp < lastMoveDown - 1)
 		{
 			lastMoveDown--;
 		}

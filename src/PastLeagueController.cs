@@ -231,7 +231,7 @@ public class PastLeagueController : MonoBehaviour, ITableViewDataSource
 		}
 		else
 		{
-			while (pastLeagueOpponents[lastMoveDown]._score == pastLeagueOpponents[pastLeagueOpponents.Count - 10]._score
+			while (pastLeagueOpponents[lastMoveDown - 1]._score == pastLeagueOpponents[pastLeagueOpponents.Count - 10]._score
 				   && (moveUp < lastMoveDown - 1))
 			{
 				lastMoveDown--;

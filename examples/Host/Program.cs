@@ -35,6 +35,19 @@ public class Host
 
 	public void Execute(string line)
 	{
+		try
+		{
+			Command(line);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+		EngineLoop.RunFor(1f);
+	}
+
+	void Command(string line)
+	{
 		string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : string.Empty;
 		switch (words.FirstOrDefault())
@@ -71,7 +84,6 @@ public class Host
 				output.WriteLine("unknown command: " + line);
 				break;
 		}
-		EngineLoop.RunFor(1f);
 	}
 
 	static bool Usable(Button button)

@@ -49,7 +49,13 @@ namespace UnityEngine.UI
 
 	public class Slider : Behaviour
 	{
-		public float value { get; set; }
+		float current;
+
+		public float value
+		{
+			get { return current; }
+			set { current = System.Math.Clamp(value, 0f, 1f); }
+		}
 	}
 
 	public class InputField : Behaviour
