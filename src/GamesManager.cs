@@ -40,7 +40,8 @@ public class GamesManager : Singleton<GamesManager>
 			if (game.Player1 == playerId && !game.IsCompleted1 || game.Player2 == playerId && !game.IsCompleted2)
 			{
 				Game knownGame = GetGameWithId(game.ObjectId);
-				if (knownGame != null)
+				// A copy fetched before this device's last save is stale.
+				if (knownGame != null && !(knownGame.UpdatedAt > game.UpdatedAt))
 				{
 					knownGame.Update(game);
 				}
