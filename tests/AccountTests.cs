@@ -19,11 +19,6 @@ public class AccountTests
 		return string.Join(" ", names.Select(n => row.GetValueOrDefault(n)));
 	}
 
-	static Dictionary<string, object> User(Sandbox game, string objectId)
-	{
-		return game.Rows("_User").Single(r => (string)r["objectId"] == objectId);
-	}
-
 	static string Scene(Sandbox game)
 	{
 		return game.Run("show").Split('\n')[0].Trim();
@@ -98,7 +93,7 @@ public class AccountTests
 		guest.SignIn();
 		string guestId = guest.Player.ObjectId;
 		guest.Run("tap Activator.SetStateWithDelay profile", "tap LoginController.LoginWithFB", "wait 2");
-		Assert.Equal(FacebookId + " Alex Sample " + Photo, Fields(User(guest, guestId), "username", "displayedName", "photoLink"));
+		Assert.Equal(FacebookId + " Alex Sample " + Photo, Fields(guest.Row("_User", guestId), "username", "displayedName", "photoLink"));
 		Assert.Single(guest.Rows("_User"));
 		Assert.Equal("", Pref(guest, "GuestUserName"));
 		string profile = guest.Run("tap Activator.SetStateWithDelay profile", "show");
@@ -116,7 +111,7 @@ public class AccountTests
 		invited.Run("tap LoginController.LoginWithFB", "wait 2");
 		Assert.Equal("scene 2", Scene(invited));
 		Assert.Equal(invitedId, (string)invited.Player.ObjectId);
-		Assert.Equal(FacebookId + " Alex Sample 100 LeagueT001", Fields(User(invited, invitedId), "username", "displayedName", "coins", "leagueTypeId"));
+		Assert.Equal(FacebookId + " Alex Sample 100 LeagueT001", Fields(invited.Row("_User", invitedId), "username", "displayedName", "coins", "leagueTypeId"));
 		Assert.Equal(2, invited.Rows("_User").Count);
 	}
 
@@ -134,14 +129,14 @@ public class AccountTests
 		game.SignIn();
 
 		string profile = game.Run("tap Activator.SetStateWithDelay profile", "show");
-		string code = (string)User(game, id)["code"];
+		string code = (string)game.Row("_User", id)["code"];
 		foreach (string shown in new[] { "Name: WW_" + id.Substring(0, 4), "Code: " + code, "CodeNEW: " + code, "Rank: Novice", "RankDescription: Knows a few spells",
 			"CurrentRank: Novice", "NextRank: Adept", "Played: 5", "Won: 3", "Lost: 2", "League: BRONZE LEAGUE", "CoinsEarned: 75", "Coins: 140", "Potions: 5 POTIONS", "Gifts: 2" })
 			Assert.Contains(shown, profile);
 
 		game.Run("tap ProfileController.OnChangeName", "type NameField Merlin", "tap ProfileController.OnSaveNewUserName");
 		Assert.Equal(new[] { "Merlin" }, game.Shown("Name"));
-		Assert.Equal("Merlin", User(game, id)["displayedName"]);
+		Assert.Equal("Merlin", game.Row("_User", id)["displayedName"]);
 
 		string help = game.Run("tap ProfileController.OnHelpButtonPressed", "show");
 		Assert.Contains("Label: OKAY, GOT IT!", help);
@@ -151,7 +146,7 @@ public class AccountTests
 		List<string> labels = game.Shown("Label");
 		Assert.Contains("CHANGE NAME", labels);
 		Assert.DoesNotContain("SAVE", labels);
-		Assert.Equal("Alex Sample", User(game, id)["displayedName"]);
+		Assert.Equal("Alex Sample", game.Row("_User", id)["displayedName"]);
 	}
 
 	[Fact]

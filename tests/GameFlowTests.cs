@@ -6,21 +6,13 @@ using Xunit;
 
 public class GameFlowTests
 {
-	static dynamic Me(Sandbox game) => game.Call("Player", "GetCurrentPlayer");
-
-	static dynamic Games(Sandbox game) => game.Type("GamesManager").BaseType.GetProperty("Instance").GetValue(null);
-
-	static Dictionary<string, object> Row(Sandbox game, string className, string id) => game.Rows(className).Single(r => (string)r["objectId"] == id);
-
-	static void Set(Sandbox game, string className, string id, string field, object value) => game.Call("Parse.ParseServer", "Set", className, id, field, value);
-
 	// A player made by the server's CreateUser, as when the game invites a Facebook friend.
 	static string User(Sandbox game, string name, string device = null)
 	{
-		game.Call("Parse.ParseServer", "Call", "CreateUser", new Dictionary<string, object> { ["X-Parse-Session-Token"] = Me(game).SessionToken, ["email"] = name, ["password"] = "pw", ["displayedName"] = name, ["photoLink"] = name });
+		game.Call("Parse.ParseServer", "Call", "CreateUser", new Dictionary<string, object> { ["X-Parse-Session-Token"] = game.Player.SessionToken, ["email"] = name, ["password"] = "pw", ["displayedName"] = name, ["photoLink"] = name });
 		string id = (string)game.Rows("_User").Single(r => (string)r["username"] == name)["objectId"];
 		if (device != null)
-			Set(game, "_User", id, "oneSignalId", device);
+			game.Set("_User", id, "oneSignalId", device);
 		return id;
 	}
 
@@ -50,23 +42,23 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.PassAndPlay();
-		string me = Me(game).ObjectId, anna = User(game, "Anna"), bob = User(game, "Bob");
+		string me = game.Player.ObjectId, anna = User(game, "Anna"), bob = User(game, "Bob");
 		NewGame(game, me, anna);
 		string theirs = NewGame(game, bob, me);
-		Set(game, "Game", NewGame(game, me, bob), "isCompleted1", true);
+		game.Set("Game", NewGame(game, me, bob), "isCompleted1", true);
 		game.Run("tap SceneLoader.LoadScene 2", "wait 2");
 		Assert.Equal(new[] { "YOUR TURN", "THEIR TURN", "PASS AND PLAY" }, game.Shown("Group"));
-		Assert.Equal(new[] { "Anna", "Bob", (string)Me(game).DisplayedName }, game.Shown("OpponentName"));
+		Assert.Equal(new[] { "Anna", "Bob", (string)game.Player.DisplayedName }, game.Shown("OpponentName"));
 
-		Set(game, "Game", theirs, "score1", 7);
-		Set(game, "Game", theirs, "playerIndex", 2);
+		game.Set("Game", theirs, "score1", 7);
+		game.Set("Game", theirs, "playerIndex", 2);
 		game.Run("wait 2");
 		Assert.Equal(new[] { "YOUR TURN", "PASS AND PLAY" }, game.Shown("Group"));
 		Assert.Equal(new[] { "0", "7", "0" }, game.Shown("OpponentScore"));
 
 		game.Run("press Bob");
 		Assert.StartsWith("scene 4", game.Run("show"));
-		Assert.Equal(theirs, (string)Games(game).GetSelectedGame().ObjectId);
+		Assert.Equal(theirs, (string)game.SelectedGame.ObjectId);
 		Assert.Equal(new[] { "7" }, game.Shown("Score1"));
 	}
 
@@ -75,7 +67,7 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = Me(game).ObjectId, name = Me(game).DisplayedName, rival = User(game, "Rival", "rival-device");
+		string me = game.Player.ObjectId, name = game.Player.DisplayedName, rival = User(game, "Rival", "rival-device");
 		NewGame(game, User(game, "Zed"), null, "Bet0000004");
 		string waiting = NewGame(game, rival, null);
 
@@ -84,23 +76,23 @@ public class GameFlowTests
 		Assert.Equal(2, game.Rows("Game").Count);
 
 		game.Run("press OK", "press JACKPOT:120");
-		Assert.Equal(me, Row(game, "Game", waiting)["player2"]);
-		Assert.Equal(50, Row(game, "_User", me)["coins"]);
+		Assert.Equal(me, game.Row("Game", waiting)["player2"]);
+		Assert.Equal(50, game.Row("_User", me)["coins"]);
 		Assert.Equal("It's a Spell-Off!\n" + name + " has challenged you to a Word Duel! > rival-device > " + waiting, Sent(game));
 		Assert.Equal(new[] { "Rival" }, game.Shown("Name1"));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "press Rival", "press JACKPOT:25");
 		Dictionary<string, object> challenge = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, rival, "Bet0000001" }, new[] { challenge["player1"], challenge["player2"], challenge["betId"] });
-		Assert.Equal(40, Row(game, "_User", me)["coins"]);
+		Assert.Equal(40, game.Row("_User", me)["coins"]);
 		Assert.EndsWith("> rival-device > " + challenge["objectId"], Sent(game));
 		Assert.Equal(new[] { name }, game.Shown("Name1"));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay");
 		Dictionary<string, object> passAndPlay = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, me }, new[] { passAndPlay["player1"], passAndPlay["player2"] });
-		Assert.Equal(40, Row(game, "_User", me)["coins"]);
-		Assert.Equal(passAndPlay["objectId"], (string)Games(game).GetSelectedGame().ObjectId);
+		Assert.Equal(40, game.Row("_User", me)["coins"]);
+		Assert.Equal(passAndPlay["objectId"], (string)game.SelectedGame.ObjectId);
 		Assert.StartsWith("scene 4", game.Run("show"));
 	}
 
@@ -109,7 +101,7 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = Me(game).ObjectId, id = NewGame(game, User(game, "Bob"), me);
+		string me = game.Player.ObjectId, id = NewGame(game, User(game, "Bob"), me);
 		game.Run("wait 2", "press Bob");
 		string pad = game.Board().pad;
 		Assert.StartsWith("23:59:", game.Shown("TimeLeft").Single());
@@ -117,9 +109,9 @@ public class GameFlowTests
 
 		string move = "{\"playerIndex\":1,\"letters\":[\"P\",\"L\",\"A\",\"N\",\"E\",\"T\"],\"actions\":["
 			+ string.Join(",", pad.Select((letter, i) => "{\"position\":" + (37 + i) + ",\"value\":\"" + letter + "\"}")) + "]}";
-		Set(game, "Game", id, "data", ((string)Row(game, "Game", id)["data"]).Replace("\"turns\":[]", "\"turns\":[" + move + "]"));
-		Set(game, "Game", id, "score1", 6);
-		Set(game, "Game", id, "playerIndex", 2);
+		game.Set("Game", id, "data", ((string)game.Row("Game", id)["data"]).Replace("\"turns\":[]", "\"turns\":[" + move + "]"));
+		game.Set("Game", id, "score1", 6);
+		game.Set("Game", id, "playerIndex", 2);
 		game.Run("wait 2");
 		(string[] board, string refilled) = game.Board();
 		Assert.Equal(pad, board[4].Substring(1, 6));
@@ -132,7 +124,7 @@ public class GameFlowTests
 		game.Run("tap GameBottomPanel.OnSkipPressed");
 		Assert.Equal(new[] { "00:00:00" }, game.Shown("TimeLeft"));
 		Assert.Equal(new[] { "YOU WON!" }, game.Shown("Title"));
-		Assert.Equal(true, Row(game, "Game", id)["isCompleted2"]);
+		Assert.Equal(true, game.Row("Game", id)["isCompleted2"]);
 	}
 
 	[Fact]
@@ -140,15 +132,15 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = Me(game).ObjectId, name = Me(game).DisplayedName, bob = User(game, "Bob", "bob-device"), id = NewGame(game, me, bob);
-		Set(game, "Game", id, "score1", 19);
+		string me = game.Player.ObjectId, name = game.Player.DisplayedName, bob = User(game, "Bob", "bob-device"), id = NewGame(game, me, bob);
+		game.Set("Game", id, "score1", 19);
 		game.Run("wait 2", "press Bob", "drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42", "tap GameBottomPanel.OnPlayPressed", "wait 5");
 
-		Dictionary<string, object> player = Row(game, "_User", me);
+		Dictionary<string, object> player = game.Row("_User", me);
 		Assert.Equal(new object[] { 220, 120, 120 }, new[] { player["coins"], player["coinsEarned"], player["leagueScore"] });
-		Assert.Equal(100, (int)Me(game).RankScore);
+		Assert.Equal(100, (int)game.Player.RankScore);
 		Assert.Contains("{\"id\":\"" + bob + "\",\"isFavorite\":false,\"wonCount\":1,\"lostCount\":0}", (string)player["opponents"]);
-		Assert.Equal(true, Row(game, "Game", id)["isCompleted1"]);
+		Assert.Equal(true, game.Row("Game", id)["isCompleted1"]);
 		Assert.Equal("Oh no! " + name + " just beat you :(\nWhy not ask for a rematch? > bob-device > " + id, Sent(game));
 		string shown = game.Run("show");
 		foreach (string text in new[] { "Title: YOU WON!", "FinalScore: 25", "Played1: 6", "Longest1: 6", "Label: REMATCH" })
@@ -157,20 +149,20 @@ public class GameFlowTests
 
 		game.Run("tap GameOver.SetOpponentAsFavourite");
 		Assert.Equal(new[] { "FAVOURITE" }, game.Shown("Favourite"));
-		Assert.Contains("\"isFavorite\":true", (string)Row(game, "_User", me)["opponents"]);
+		Assert.Contains("\"isFavorite\":true", (string)game.Row("_User", me)["opponents"]);
 		game.Run("tap GameOver.SetOpponentAsFavourite");
 		Assert.Empty(game.Shown("Favourite"));
 
 		game.Run("press REMATCH");
 		Dictionary<string, object> rematch = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, bob, "Bet0000002" }, new[] { rematch["player1"], rematch["player2"], rematch["betId"] });
-		Assert.Equal(170, Row(game, "_User", me)["coins"]);
-		Assert.Equal(rematch["objectId"], (string)Games(game).GetSelectedGame().ObjectId);
+		Assert.Equal(170, game.Row("_User", me)["coins"]);
+		Assert.Equal(rematch["objectId"], (string)game.SelectedGame.ObjectId);
 
 		game.Run("tap GameOverManager.OnGameResigned");
-		Assert.Equal(true, Row(game, "Game", (string)rematch["objectId"])["isCompleted1"]);
+		Assert.Equal(true, game.Row("Game", (string)rematch["objectId"])["isCompleted1"]);
 		Assert.StartsWith("scene 2", game.Run("show"));
-		Assert.Equal(100, Row(game, "_User", me)["rankScore"]);
+		Assert.Equal(100, game.Row("_User", me)["rankScore"]);
 	}
 
 	[Fact]
@@ -196,10 +188,10 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		dynamic me = Me(game), g = game.New("Game"), manager = ((dynamic)System.Activator.CreateInstance(game.Type("UnityEngine.GameObject"), "Rules")).AddComponent(game.Type("GameOverManager"));
+		dynamic me = game.Player, g = game.New("Game"), manager = ((dynamic)System.Activator.CreateInstance(game.Type("UnityEngine.GameObject"), "Rules")).AddComponent(game.Type("GameOverManager"));
 		g.Player1 = me.ObjectId;
 		g.Player2 = "Rival00001";
-		Games(game).SetSelectGame(g);
+		game.Get("GamesManager", "Instance").SetSelectGame(g);
 		int Rank(int before, bool won)
 		{
 			me.RankScore = before;

@@ -15,22 +15,12 @@ public class OpponentsLeagueTests
 		return ((Task<object>)game.Type("Parse.ParseCloud").GetMethod("CallFunctionAsync").MakeGenericMethod(typeof(object)).Invoke(null, new object[] { function, p })).Result;
 	}
 
-	static void Set(Sandbox game, string className, string id, string field, object value)
-	{
-		game.Call("Parse.ParseServer", "Set", className, id, field, value);
-	}
-
 	// Another player on the server, with that league score.
 	static dynamic User(Sandbox game, string name, int leagueScore)
 	{
 		dynamic user = Cloud(game, "CreateUser", "email", name.ToLower() + "@mail.example", "password", "password", "displayedName", name, "photoLink", "");
-		Set(game, "_User", (string)user.ObjectId, "leagueScore", leagueScore);
+		game.Set("_User", (string)user.ObjectId, "leagueScore", leagueScore);
 		return user;
-	}
-
-	static Dictionary<string, object> Row(Sandbox game, string className, string id)
-	{
-		return game.Rows(className).Single(r => (string)r["objectId"] == id);
 	}
 
 	// The league table as shown: "position name score" per row, with the header shown above it (null if none).
@@ -64,15 +54,15 @@ public class OpponentsLeagueTests
 		Assert.Equal(new[] { "NO FAVOURITE OPPONENTS YET" }, game.Shown("NoFavourites"));
 
 		string me = game.Call("Player", "GetCurrentPlayer").ObjectId, anna = User(game, "Anna", 0).ObjectId, ben = User(game, "Ben", 0).ObjectId;
-		Set(game, "Game", (string)Cloud(game, "CreateNewGame", "opponentId", anna, "betId", "Bet0000001").ObjectId, "score1", 25);
-		Set(game, "Game", (string)Cloud(game, "CreateNewGame", "opponentId", ben, "betId", "Bet0000001").ObjectId, "score2", 25);
+		game.Set("Game", (string)Cloud(game, "CreateNewGame", "opponentId", anna, "betId", "Bet0000001").ObjectId, "score1", 25);
+		game.Set("Game", (string)Cloud(game, "CreateNewGame", "opponentId", ben, "betId", "Bet0000001").ObjectId, "score2", 25);
 		game.Run("tap Activator.SetStateWithDelay games", "wait 3", "press Anna", "tap FavoriteTest.AddFavorite", "tap SceneLoader.LoadScene 2",
 			"press Ben", "tap FavoriteTest.AddFavorite", "tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents");
 		Assert.Equal(new[] { "Anna", "Ben" }, game.Shown("Name"));
 		Assert.Equal(new[] { "1", "0" }, game.Shown("Won"));
 		Assert.Equal(new[] { "0", "1" }, game.Shown("Lost"));
 		Assert.Equal("{\"opponents\":[{\"id\":\"" + anna + "\",\"isFavorite\":true,\"wonCount\":1,\"lostCount\":0},{\"id\":\"" + ben + "\",\"isFavorite\":true,\"wonCount\":0,\"lostCount\":1}]}",
-			Row(game, "_User", me)["opponents"]);
+			game.Row("_User", me)["opponents"]);
 
 		game.Run("tap OpponentsController.ShowFavouriteOpponents");
 		Assert.Equal(new[] { "Anna", "Ben" }, game.Shown("Name"));
@@ -90,7 +80,7 @@ public class OpponentsLeagueTests
 		Assert.Equal(new[] { "Anna" }, game.Shown("Name2"));
 		Dictionary<string, object> challenge = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, anna, "Bet0000002" }, new[] { challenge["player1"], challenge["player2"], challenge["betId"] });
-		Assert.Equal(100 + 25 - 50, Row(game, "_User", me)["coins"]);
+		Assert.Equal(100 + 25 - 50, game.Row("_User", me)["coins"]);
 	}
 
 	[Fact]
@@ -101,19 +91,19 @@ public class OpponentsLeagueTests
 		dynamic me = game.Call("Player", "GetCurrentPlayer");
 		string id = me.ObjectId, name = me.DisplayedName, first = me.LeagueId;
 		dynamic anna = User(game, "Anna", 40), ben = User(game, "Ben", 20);
-		Set(game, "_User", id, "leagueScore", 60);
-		Set(game, "League", first, "participants", new List<object> { ben, me, anna });
-		Set(game, "League", first, "isCompleted", true);
+		game.Set("_User", id, "leagueScore", 60);
+		game.Set("League", first, "participants", new List<object> { ben, me, anna });
+		game.Set("League", first, "isCompleted", true);
 		// The stored guest's next sign-in, as after a restart (reloading scene "1" here would subscribe a second ParseWrapper).
 		game.Call("ParseWrapper", "LoginAsGuest");
 		game.Run("wait 2");
 
-		Dictionary<string, object> player = Row(game, "_User", id);
+		Dictionary<string, object> player = game.Row("_User", id);
 		string second = (string)player["leagueId"];
 		Assert.Equal(new object[] { 600, "10000", 0, "LeagueT002", first + "," + second },
 			new[] { player["coins"], player["scrolls"], player["leagueScore"], player["leagueTypeId"], player["playedLeagues"] });
-		Assert.Equal(id + " 60," + anna.ObjectId + " 40," + ben.ObjectId + " 20", Row(game, "League", first)["participantsOrder"]);
-		Assert.Equal("LeagueT002", Row(game, "League", second)["type"]);
+		Assert.Equal(id + " 60," + anna.ObjectId + " 40," + ben.ObjectId + " 20", game.Row("League", first)["participantsOrder"]);
+		Assert.Equal("LeagueT002", game.Row("League", second)["type"]);
 
 		// This sign-in's copy of the player still lists only the finished league.
 		game.Run("tap Activator.SetStateWithDelay league");
@@ -188,9 +178,9 @@ public class OpponentsLeagueTests
 		string league = game.Call("Player", "GetCurrentPlayer").LeagueId;
 		dynamic silver = game.New("LeagueType");
 		silver.ObjectId = "LeagueT002";
-		Set(game, "League", league, "type", silver);
-		Set(game, "League", league, "isCompleted", true);
-		Set(game, "League", league, "participantsOrder", string.Join(",", Enumerable.Range(0, 23).Select(i => User(game, "P" + i, 0).ObjectId + " " + (i == 10 ? 91 : 100 - i))));
+		game.Set("League", league, "type", silver);
+		game.Set("League", league, "isCompleted", true);
+		game.Set("League", league, "participantsOrder", string.Join(",", Enumerable.Range(0, 23).Select(i => User(game, "P" + i, 0).ObjectId + " " + (i == 10 ? 91 : 100 - i))));
 
 		game.Run("tap Activator.SetStateWithDelay league");
 		var table = Table(game);

@@ -75,6 +75,17 @@ sealed class Sandbox : AssemblyLoadContext
 		return Call("Parse.ParseServer", "Rows", className);
 	}
 
+	public Dictionary<string, object> Row(string className, string objectId)
+	{
+		return Rows(className).Single(r => (string)r["objectId"] == objectId);
+	}
+
+	// Writes a field of a server row, as the server or the other player would.
+	public void Set(string className, string objectId, string field, object value)
+	{
+		Call("Parse.ParseServer", "Set", className, objectId, field, value);
+	}
+
 	public string SignIn()
 	{
 		return Run("tap LoginController.LoginAsGuest", "wait 2");

@@ -9,12 +9,6 @@ public class ServicesTests
 {
 	const string Me = "10150000000000001", BellaUrl = "https://photos.example/bella-test.jpg";
 
-	// Sandbox.SelectedGame looks up the inherited static Instance without FlattenHierarchy.
-	static dynamic Selected(Sandbox game)
-	{
-		return ((dynamic)game.Type("GamesManager").GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null)).GetSelectedGame();
-	}
-
 	static int Pref(Sandbox game, string key, int unset = 0)
 	{
 		return game.Call("UnityEngine.PlayerPrefs", "GetInt", key, unset);
@@ -102,7 +96,7 @@ public class ServicesTests
 		game.Call("Parse.ParseServer", "Set", "_User", (string)User(game, BellaUrl)["objectId"], "oneSignalId", "bella-device");
 		game.Run("press JACKPOT:25", "wait 1");
 		var challenge = Sent(game);
-		Assert.Equal(("bella-device", "It's a Spell-Off!\nAlex Sample has challenged you to a Word Duel!", Selected(game).ObjectId), (challenge.to, challenge.text, challenge.data["gameID"]));
+		Assert.Equal(("bella-device", "It's a Spell-Off!\nAlex Sample has challenged you to a Word Duel!", game.SelectedGame.ObjectId), (challenge.to, challenge.text, challenge.data["gameID"]));
 
 		game.Run("drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42");
 		// The server clock runs a day behind while the turn is saved, so Bella's day to answer is over at once and the player wins.
@@ -119,7 +113,7 @@ public class ServicesTests
 		Assert.Equal(("bella-device", "Gift"), (Sent(game).to, Sent(game).data["notificationType"]));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay", "wait 1");
-		string own = Selected(game).ObjectId;
+		string own = game.SelectedGame.ObjectId;
 		Assert.Equal((device, own), (Sent(game).to, Sent(game).data["gameID"]));
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay profile", "tap OneSignalController.SetSubscriptionState false");
 		Assert.Equal(0, Pref(game, "SubscriptionEnabled", 1));
@@ -127,7 +121,7 @@ public class ServicesTests
 		game.Run("tap OneSignalController.SetSubscriptionState true", "push", "wait 1");
 		Assert.Equal(1, Pref(game, "SubscriptionEnabled", 1));
 		Assert.Contains("scene 4", game.Run("show"));
-		Assert.Equal(own, Selected(game).ObjectId);
+		Assert.Equal(own, game.SelectedGame.ObjectId);
 
 		game.Call("OneSignalController", "SendSentGiftNotification", Me);
 		game.Run("tap SceneLoader.LoadScene 2", "push", "wait 3");
@@ -159,7 +153,7 @@ public class ServicesTests
 		Assert.Equal(new[] { "Bella Test", "OPPONENT" }, game.Shown("Name").Concat(game.Shown("Header")));
 		Assert.Equal(4, game.Shown("Bet").Count);
 		game.Run("press JACKPOT:120", "wait 1");
-		Assert.Equal(bella["objectId"], Selected(game).Player2);
+		Assert.Equal(bella["objectId"], game.SelectedGame.Player2);
 		Assert.Equal(50, Convert.ToInt32(User(game, Me)["coins"]));
 	}
 
@@ -173,11 +167,11 @@ public class ServicesTests
 		hello.text = "hello";
 		reply.playerIndex = 2;
 		reply.text = "well met";
-		Selected(game).GetChat().AddMessage(hello);
+		game.SelectedGame.GetChat().AddMessage(hello);
 		game.Run("tap GameBottomPanel.OnSkipPressed");
-		Selected(game).GetChat().AddMessage(reply);
+		game.SelectedGame.GetChat().AddMessage(reply);
 		DateTime before = game.Rows("Chat").Max(r => ((DateTime)r["initialDate"]).ToUniversalTime());
-		Selected(game).GetChat(1).UpdateInitialDate();
+		game.SelectedGame.GetChat(1).UpdateInitialDate();
 
 		Dictionary<string, object> row = game.Rows("Game").Single();
 		Func<string, Dictionary<string, object>> chat = id => game.Rows("Chat").Single(c => (string)c["objectId"] == id);
