@@ -59,6 +59,8 @@ namespace UnityEngine
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
+			if (ReferenceEquals(parentTransform, newParent))
+				return;
 			Vector3 world = position;
 			bool wasActive = gameObject.activeInHierarchy;
 			parentTransform?.children.Remove(this);
