@@ -28,7 +28,7 @@ namespace Parse
 		static readonly Random random = new Random();
 		static long coins, potions, capacity;
 
-		internal static DateTime Now => DateTime.Now + ClockOffset;
+		internal static DateTime Now => DateTime.UtcNow + ClockOffset;
 
 		public static List<Dictionary<string, object>> Rows(string className)
 		{
@@ -116,7 +116,7 @@ namespace Parse
 
 		internal static Row Insert(string cls, Dictionary<string, object> fields, string id = null)
 		{
-			var now = Now.ToUniversalTime();
+			var now = Now;
 			var row = new Row { ClassName = cls, Id = id ?? NewId(), CreatedAt = now, UpdatedAt = now, Fields = fields };
 			Table(cls).Add(row);
 			return row;
@@ -126,7 +126,7 @@ namespace Parse
 		{
 			foreach (var kv in fields)
 				row.Fields[kv.Key] = kv.Value;
-			row.UpdatedAt = Now.ToUniversalTime();
+			row.UpdatedAt = Now;
 			return row;
 		}
 
@@ -184,7 +184,7 @@ namespace Parse
 		internal static object Call(string name, IDictionary<string, object> p)
 		{
 			if (name == "GetDate")
-				return Now.ToUniversalTime();
+				return Now;
 			object token = null;
 			p?.TryGetValue("X-Parse-Session-Token", out token);
 			var me = UserBySession(token as string) ?? throw new Exception("Invalid session token.");
@@ -235,7 +235,7 @@ namespace Parse
 			if (waiting != null)
 				return Update(waiting, new Dictionary<string, object> { ["player2"] = me.Id });
 			Func<Pointer> chat = () => new Pointer { ClassName = "Chat", Id = Insert("Chat", new Dictionary<string, object> {
-				["messages"] = "{\"messages\":[]}", ["initialDate"] = Now.ToUniversalTime(), ["isEnabled"] = true }).Id };
+				["messages"] = "{\"messages\":[]}", ["initialDate"] = Now, ["isEnabled"] = true }).Id };
 			var fields = new Dictionary<string, object> { ["player1"] = me.Id, ["score1"] = 0, ["score2"] = 0, ["playerIndex"] = 1,
 				["betId"] = betId, ["data"] = EmptyGameData, ["chat1"] = chat(), ["chat2"] = chat() };
 			if (opponentId != null)
