@@ -36,8 +36,7 @@ namespace UnityEngine.Purchasing
 	{
 		public string id { get; }
 		public string storeSpecificId { get; }
-		public ProductType type { get; }
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+		public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
 	}
 
 	public class Product
@@ -70,7 +69,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			products.Add(new ProductDefinition(id, id, type));
+			products.Add(new ProductDefinition(id, id));
 			return this;
 		}
 	}
@@ -93,15 +92,14 @@ namespace UnityEngine.Purchasing
 			}
 		}
 
-		class Store : IStoreController, IExtensionProvider, IAppleExtensions
+		class Store : IStoreController, IExtensionProvider
 		{
 			readonly IStoreListener listener;
-			readonly List<Product> owned = new List<Product>();
 			public ProductCollection products { get; }
 
 			public Store(IStoreListener listener, List<Product> all) { this.listener = listener; products = new ProductCollection(all); }
 
-			public T GetExtension<T>() => (T)(object)this;
+			public T GetExtension<T>() => default(T);
 
 			public void InitiatePurchase(Product product)
 			{
@@ -111,14 +109,7 @@ namespace UnityEngine.Purchasing
 					return;
 				}
 				payNext = false;
-				if (product.definition.type == ProductType.NonConsumable) owned.Add(product);
 				listener.ProcessPurchase(new PurchaseEventArgs(product));
-			}
-
-			public void RestoreTransactions(Action<bool> callback)
-			{
-				foreach (var product in owned) listener.ProcessPurchase(new PurchaseEventArgs(product));
-				callback(true);
 			}
 		}
 	}

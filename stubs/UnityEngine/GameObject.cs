@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public Transform transform { get; }
 		public string tag { get; set; } = "Untagged";
-		public GameObject gameObject => this;
 
 		public GameObject(string name = "New Game Object")
 		{
@@ -142,7 +141,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();

@@ -17,9 +17,7 @@ namespace UnityEngine
 		public static Vector2 zero => new Vector2(0, 0);
 		public static Vector2 one => new Vector2(1, 1);
 
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -72,7 +70,7 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public float x, y, z, w;
+		public float w;
 
 		public static Quaternion identity => new Quaternion { w = 1 };
 	}
@@ -117,7 +115,6 @@ namespace UnityEngine
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int Max(int a, int b) => Math.Max(a, b);
-		public static int Min(int a, int b) => Math.Min(a, b);
 	}
 
 	public static class Random

@@ -88,19 +88,9 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Clone(original, null, null);
-		}
-
 		public static Object Instantiate(Object original, Transform parent)
 		{
 			return Clone(original, parent, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, null, position);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)

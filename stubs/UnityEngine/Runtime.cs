@@ -11,7 +11,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.Error.WriteLine(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
 	}
@@ -154,12 +153,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture.name };
+			return new Sprite { rect = rect, name = texture.name };
 		}
 	}
 
