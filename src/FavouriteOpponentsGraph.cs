@@ -58,6 +58,7 @@ public class FavouriteOpponentsGraph : MonoBehaviour
             }
         );
 
+        maxGamesPlayed = 0;
         foreach (Player player in favouriteOpponents)
         {
             Opponent op = OpponentsManager.Instance.GetOpponentByPlayer(player);

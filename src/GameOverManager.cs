@@ -56,8 +56,8 @@ public class GameOverManager: MonoBehaviour {
 			}
 			// Completed-game count and rank are updated for the loser too, but not in
 			// pass-and-play.
-			Singleton<OpponentsManager>.Instance.IncreaseCompletedGameCount(GameSessionManager.GameWinnerIndex() == GameSessionManager.GetPlayerIndex(), GameSessionManager.GetOpponentID());
 			CalculateRankScore();
+			Singleton<OpponentsManager>.Instance.IncreaseCompletedGameCount(GameSessionManager.GameWinnerIndex() == GameSessionManager.GetPlayerIndex(), GameSessionManager.GetOpponentID());
 		}
 	}
 

@@ -29,7 +29,8 @@ public class GamesManager : Singleton<GamesManager>
 	}
 
 	/// <summary>
-	/// Known games keep their object, so the open board sees the changes through Game.Update.
+	/// The list holds the fetched copies, but the game open on the board keeps its object and sees
+	/// the changes through Game.Update.
 	/// </summary>
 	void GamesLoaded(List<Game> result)
 	{
@@ -40,12 +41,14 @@ public class GamesManager : Singleton<GamesManager>
 			if (game.Player1 == playerId && !game.IsCompleted1 || game.Player2 == playerId && !game.IsCompleted2)
 			{
 				Game knownGame = GetGameWithId(game.ObjectId);
+				bool isOpen = knownGame != null && knownGame == selectedGame;
 				// A copy fetched before this device's last save is stale.
-				if (knownGame != null && !(knownGame.UpdatedAt > game.UpdatedAt))
+				bool isStale = knownGame != null && knownGame.UpdatedAt > game.UpdatedAt;
+				if (isOpen && !isStale)
 				{
 					knownGame.Update(game);
 				}
-				activeGames.Add(knownGame ?? game);
+				activeGames.Add(isOpen || isStale ? knownGame : game);
 			}
 		}
 		games = activeGames;

@@ -70,6 +70,8 @@ public class NoAds : MonoBehaviour
 
     public void ShowAds()
     {
+        if (PlayerPrefs.GetInt("ShouldShowAds", 0) == 0)
+            return;
         PlayerPrefs.SetInt("ShouldShowAds", 2);
         AdManager.shouldShowAds = true;
     }
@@ -81,8 +83,7 @@ public class NoAds : MonoBehaviour
     }
 
     /// <summary>
-    /// Only an unset choice shows the offer; a stored 2 falls through and hides ads without a
-    /// purchase.
+    /// Only an unset choice shows the offer; any stored choice means the removal was bought.
     /// </summary>
     public void TryHideAds()
     {

@@ -3,11 +3,21 @@ using UnityEngine.Events;
 
 public static class PastLeagueManager
 {
+	/// <summary>
+	/// The current league's fetched copy becomes LeagueManager's, so the live table shows its scores.
+	/// </summary>
 	public static void LoadLeagueWithID(string id, UnityAction<League> loaded)
 	{
 		League league = new League();
 		league.ObjectId = id;
-		league.Fetch(loaded);
+		league.Fetch(delegate(League fetched)
+		{
+			if (fetched.ObjectId == LeagueManager.league.ObjectId)
+			{
+				LeagueManager.Init(fetched);
+			}
+			loaded(fetched);
+		});
 	}
 
 	public static List<LeagueEntity> GetEntitiesInLeague(League league)

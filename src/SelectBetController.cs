@@ -65,7 +65,8 @@ public class SelectBetController : MonoBehaviour, ITableViewDataSource
             ParseWrapper.CreateNewGame(selectedOpponentId, bet.ObjectId, (arg0) => {
                 Player.GetCurrentPlayer().Coins -= bet.Rate;
                 EventManager.OnGameLoaded(arg0 as Game);
-                OneSignalController.SendNotificationAction("It's a Spell-Off!\n" + Player.GetCurrentPlayer().DisplayedName + " has challenged you to a Word Duel!", GameSessionManager.GetPlayer(PlayerIndex.Opponent, arg0 as Game).OneSignalId, arg0 as Game, NotificationType.Game);
+                if (GameSessionManager.GetPlayer(PlayerIndex.Opponent, arg0 as Game) != null)
+                    OneSignalController.SendNotificationAction("It's a Spell-Off!\n" + Player.GetCurrentPlayer().DisplayedName + " has challenged you to a Word Duel!", GameSessionManager.GetPlayer(PlayerIndex.Opponent, arg0 as Game).OneSignalId, arg0 as Game, NotificationType.Game);
             });
         }
         else

@@ -152,8 +152,7 @@ public class AccountTests
 	[Fact]
 	public void BoardFileRoundTripsLanguageChangeReloadsWordsAndClockFollowsTheServer()
 	{
-		var game = new Sandbox();
-		game.Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, TimeSpan.FromDays(-2));
+		var game = new Sandbox(TimeSpan.FromDays(-2));
 		game.PassAndPlay();
 		(string[] empty, string pad) = game.Board();
 		game.Get("ModelHelper", "model").LoadModel();
@@ -181,9 +180,6 @@ public class AccountTests
 		Assert.Equal(saved, Cells());
 		Assert.Equal(played, game.Board().board);
 
-		// The first read makes the clock, which asks the server for its time on its first frame.
-		game.Call("ParseDate", "GetDate");
-		game.Run("wait 1");
 		TimeSpan left = game.SelectedGame.TimeLeft();
 		Assert.InRange(left, new TimeSpan(23, 59, 0), new TimeSpan(23, 59, 59));
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Xunit;
@@ -94,6 +95,16 @@ public class GameFlowTests
 		Assert.Equal(40, game.Row("_User", me)["coins"]);
 		Assert.Equal(passAndPlay["objectId"], (string)game.SelectedGame.ObjectId);
 		Assert.StartsWith("scene 4", game.Run("show"));
+
+		// Nobody waits at this bet, so the new game has no opponent to challenge yet.
+		var errors = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(TextWriter.Synchronized(errors));
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press JACKPOT:25");
+		Console.SetError(stderr);
+		Assert.False(game.Rows("Game").Last().ContainsKey("player2"));
+		Assert.StartsWith("scene 4", game.Run("show"));
+		Assert.DoesNotContain("SelectBetController", errors.ToString());
 	}
 
 	[Fact]
@@ -102,9 +113,12 @@ public class GameFlowTests
 		var game = new Sandbox();
 		game.SignIn();
 		string me = game.Player.ObjectId, id = NewGame(game, User(game, "Bob"), me);
+		// The board is first opened, and saved, twenty hours before Bob's move.
+		game.ServerClock(TimeSpan.FromHours(-20));
 		game.Run("wait 2", "press Bob");
+		game.ServerClock(TimeSpan.Zero);
 		string pad = game.Board().pad;
-		Assert.StartsWith("23:59:", game.Shown("TimeLeft").Single());
+		Assert.StartsWith("03:59:", game.Shown("TimeLeft").Single());
 		Assert.Contains("no button", game.Run("tap GameBottomPanel.OnSkipPressed"));
 
 		string move = "{\"playerIndex\":1,\"letters\":[\"P\",\"L\",\"A\",\"N\",\"E\",\"T\"],\"actions\":["
@@ -119,8 +133,11 @@ public class GameFlowTests
 		Assert.Equal(new[] { "6" }, game.Shown("Score1"));
 		Assert.Equal(1, (int)game.Get("ModelHelper", "model").cells[40].playerindex);
 		Assert.Equal((object)game.Call("GameSessionManager", "GetPlayerColorConfig", 1, null).text, TileColour(game, 40));
+		// Opened again from the list, the day counts from Bob's move.
+		game.Run("tap SceneLoader.LoadScene 2", "wait 2", "press Bob");
+		Assert.StartsWith("23:59:", game.Shown("TimeLeft").Single());
 
-		game.Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, -TimeSpan.FromDays(1) - TimeSpan.FromMinutes(1));
+		game.ServerClock(-TimeSpan.FromDays(1) - TimeSpan.FromMinutes(1));
 		game.Run("tap GameBottomPanel.OnSkipPressed");
 		Assert.Equal(new[] { "00:00:00" }, game.Shown("TimeLeft"));
 		Assert.Equal(new[] { "YOU WON!" }, game.Shown("Title"));
@@ -133,12 +150,17 @@ public class GameFlowTests
 		var game = new Sandbox();
 		game.SignIn();
 		string me = game.Player.ObjectId, name = game.Player.DisplayedName, bob = User(game, "Bob", "bob-device"), id = NewGame(game, me, bob);
+		string resigned = NewGame(game, me, User(game, "Cid"));
 		game.Set("Game", id, "score1", 19);
-		game.Run("wait 2", "press Bob", "drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42", "tap GameBottomPanel.OnPlayPressed", "wait 5");
+		// Cid resigns a game that this device has opened before: opened again, it ends.
+		game.Run("wait 2", "press Cid", "tap SceneLoader.LoadScene 2");
+		game.Set("Game", resigned, "isCompleted2", true);
+		game.Run("wait 2", "press Cid");
+		Assert.Equal(true, game.Row("Game", resigned)["isCompleted1"]);
+		game.Run("tap SceneLoader.LoadScene 2", "wait 2", "press Bob", "drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42", "tap GameBottomPanel.OnPlayPressed", "wait 5");
 
 		Dictionary<string, object> player = game.Row("_User", me);
-		Assert.Equal(new object[] { 220, 120, 120 }, new[] { player["coins"], player["coinsEarned"], player["leagueScore"] });
-		Assert.Equal(100, (int)game.Player.RankScore);
+		Assert.Equal(new object[] { 220, 120, 120, 100 }, new[] { player["coins"], player["coinsEarned"], player["leagueScore"], player["rankScore"] });
 		Assert.Contains("{\"id\":\"" + bob + "\",\"isFavorite\":false,\"wonCount\":1,\"lostCount\":0}", (string)player["opponents"]);
 		Assert.Equal(true, game.Row("Game", id)["isCompleted1"]);
 		Assert.Equal("Oh no! " + name + " just beat you :(\nWhy not ask for a rematch? > bob-device > " + id, Sent(game));

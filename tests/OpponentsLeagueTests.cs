@@ -74,13 +74,26 @@ public class OpponentsLeagueTests
 		game.Run("press Ben");
 		Assert.Equal(new[] { "1", "0%", "100%" }, stats.Select(s => game.Shown(s).Single()));
 
-		game.Run("tap OpponentsController.ShowLatestOpponents", "press Anna 1 0");
+		for (int won = 2; won <= 3; won++)
+		{
+			game.Set("Game", (string)Cloud(game, "CreateNewGame", "opponentId", anna, "betId", "Bet0000001").ObjectId, "score1", 25);
+			game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay games", "wait 3", "press Anna");
+		}
+		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "tap OpponentsController.ShowFavouriteOpponents");
+		Assert.Equal(new[] { "3" }, game.Shown("Max"));
+
+		game.Run("tap OpponentsController.ShowLatestOpponents", "press Anna 3 0");
 		Assert.Equal(4, game.Shown("Bet").Count);
 		game.Run("press JACKPOT:120");
 		Assert.Equal(new[] { "Anna" }, game.Shown("Name2"));
 		Dictionary<string, object> challenge = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, anna, "Bet0000002" }, new[] { challenge["player1"], challenge["player2"], challenge["betId"] });
-		Assert.Equal(100 + 25 - 50, game.Row("_User", me)["coins"]);
+		Assert.Equal(100 + 3 * 25 - 50, game.Row("_User", me)["coins"]);
+
+		// Without Anna, the graph's scale is Ben's one game.
+		game.Run("tap FavoriteTest.AddFavorite", "tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "tap OpponentsController.ShowFavouriteOpponents");
+		Assert.Equal(new[] { "Ben" }, game.Shown("Opponent"));
+		Assert.Equal(new[] { "1" }, game.Shown("Max"));
 	}
 
 	[Fact]
@@ -113,10 +126,13 @@ public class OpponentsLeagueTests
 
 		game.Call("ParseWrapper", "LoginAsGuest");
 		game.Call("SceneLoader", "SLoadScene", "2");
-		game.Run("wait 2", "tap Activator.SetStateWithDelay league");
+		game.Run("wait 2");
+		// A game won since this sign-in.
+		game.Set("_User", id, "leagueScore", 120);
+		game.Run("tap Activator.SetStateWithDelay league");
 		DateTime to = DateTime.Today.AddDays((8 - (int)DateTime.Today.DayOfWeek) % 7);
 		Assert.Equal(new[] { "FROM <b>" + to.AddDays(-6).ToString("d") + "</b> TO <b>" + to.ToString("d") + "</b>" }, game.Shown("Duration"));
-		var live = new List<(string, string)> { ("MOVE UP", "1 " + name + " 0") };
+		var live = new List<(string, string)> { ("MOVE UP", "1 " + name + " 120") };
 		Assert.Equal(live, Table(game));
 		game.Run("tap PastLeagueController.OnShowPreviousLeague");
 		Assert.Equal(finished, Table(game));

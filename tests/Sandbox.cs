@@ -15,8 +15,10 @@ sealed class Sandbox : AssemblyLoadContext
 	readonly StringWriter output = new StringWriter();
 	readonly object host;
 
-	public Sandbox()
+	// serverClock: how far the server's clock is from this device's when the program starts.
+	public Sandbox(TimeSpan serverClock = default)
 	{
+		ServerClock(serverClock);
 		host = System.Activator.CreateInstance(Type("Host"), output);
 	}
 
@@ -84,6 +86,11 @@ sealed class Sandbox : AssemblyLoadContext
 	public void Set(string className, string objectId, string field, object value)
 	{
 		Call("Parse.ParseServer", "Set", className, objectId, field, value);
+	}
+
+	public void ServerClock(TimeSpan offset)
+	{
+		Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, offset);
 	}
 
 	public string SignIn()

@@ -52,12 +52,13 @@ public class ServicesTests
 		Pay(game);
 		game.Run("press 200 Coins");
 		Pay(game);
-		game.Run("press 5 Potions", "tap Activator.SetStateWithDelay profile", "tap Purchaser.RestorePurchases");
+		game.Run("press 5 Potions", "tap Activator.SetStateWithDelay profile");
 		Assert.Equal("300", game.Shown("Coins").Single());
 		Assert.Equal("8 POTIONS", game.Shown("Potions").Single());
 		Assert.Equal(300, Convert.ToInt32(game.Rows("_User").Single()["coins"]));
 
-		game.Run("tap NoAds.TryHideAds");
+		// Switching ads on changes nothing while the removal was never bought.
+		game.Run("tap NoAds.ShowAds", "tap NoAds.TryHideAds");
 		Assert.Equal("YES PLEASE - $1.99", game.Shown("Price").Single());
 		game.Run("tap NoAds.OnDisableAds");
 		Assert.True(game.Get("AdManager", "shouldShowAds"));
@@ -100,7 +101,7 @@ public class ServicesTests
 
 		game.Run("drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42");
 		// The server clock runs a day behind while the turn is saved, so Bella's day to answer is over at once and the player wins.
-		game.Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, TimeSpan.FromDays(-1));
+		game.ServerClock(TimeSpan.FromDays(-1));
 		game.Run("tap GameBottomPanel.OnPlayPressed", "wait 2");
 		Assert.Equal("bella-device", Sent(game, 2).to);
 		Assert.StartsWith("Hey, Wizard!", Sent(game, 2).text);
@@ -115,13 +116,15 @@ public class ServicesTests
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay", "wait 1");
 		string own = game.SelectedGame.ObjectId;
 		Assert.Equal((device, own), (Sent(game).to, Sent(game).data["gameID"]));
+		// Opened on the board, it takes the player to its game once back at the menu.
+		game.Run("push", "tap SceneLoader.LoadScene 2", "wait 1");
+		Assert.Contains("scene 4", game.Run("show"));
+		Assert.Equal(own, game.SelectedGame.ObjectId);
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay profile", "tap OneSignalController.SetSubscriptionState false");
 		Assert.Equal(0, Pref(game, "SubscriptionEnabled", 1));
 		Assert.Contains("no notification for this device", game.Run("push"));
-		game.Run("tap OneSignalController.SetSubscriptionState true", "push", "wait 1");
+		game.Run("tap OneSignalController.SetSubscriptionState true");
 		Assert.Equal(1, Pref(game, "SubscriptionEnabled", 1));
-		Assert.Contains("scene 4", game.Run("show"));
-		Assert.Equal(own, game.SelectedGame.ObjectId);
 
 		game.Call("OneSignalController", "SendSentGiftNotification", Me);
 		game.Run("tap SceneLoader.LoadScene 2", "push", "wait 3");

@@ -127,17 +127,19 @@ public class TurnTests
 		Assert.Equal(Sorted(word), Sorted(game.Board().pad));
 
 		int ads = game.Get("UnityEngine.Advertisements.Advertisement", "shownCount");
-		game.Lay(word, across);
-		shown = game.Run("tap GameBottomPanel.OnPlayPressed", "wait 1", "show");
+		List<int> overStar = Sandbox.Cells(36, 6, true).ToList();
+		game.Lay(word, overStar);
+		shown = game.Run("tap GameBottomPanel.OnPlayPressed", "wait 2", "show");
 		(board, pad) = game.Board();
-		Assert.Equal(word, board[4].Substring(1, 6));
+		Assert.Equal(word, board[4].Substring(0, 6));
 		Assert.Contains("Score1: 6", shown);
+		Assert.Contains("Stars1: 1", shown);
 		Assert.Contains("Waiting: WAITING FOR THE OTHER PLAYER", shown);
 		Assert.Contains(Arrangements(pad, 6), Sandbox.IsWord);
 		Assert.Equal(2L, System.Convert.ToInt64(GameRow(game)["playerIndex"]));
 		JsonElement turn = Data(game).GetProperty("stages")[0].GetProperty("turns")[0];
 		Assert.Equal(1, turn.GetProperty("playerIndex").GetInt32());
-		Assert.Equal(across, Each(turn.GetProperty("actions"), a => a.GetProperty("position").GetInt32()));
+		Assert.Equal(overStar, Each(turn.GetProperty("actions"), a => a.GetProperty("position").GetInt32()));
 		Assert.Equal(word, string.Concat(Each(turn.GetProperty("actions"), a => a.GetProperty("value").GetString())));
 		Assert.Equal(pad, string.Concat(Each(turn.GetProperty("letters"), l => l.GetString())));
 		dynamic outbox = game.Get("OneSignal", "outbox");

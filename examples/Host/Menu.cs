@@ -14,6 +14,7 @@ public static partial class Scenes
 		Add<GamesManager>(Root("GamesManager"));
 		Add<OpponentsManager>(Root("OpponentsManager"));
 		Add<FbFriendManager>(Root("FbFriendManager"));
+		Add<ParseDate>(Root("ParseDate"));
 		Add<DataLoader>(Node("DataLoader", canvas));
 		GameObject login = Node("Login", canvas);
 		GameObject loading = Label("Loading", canvas, "LOADING...", false).gameObject;
@@ -54,7 +55,8 @@ public static partial class Scenes
 		Add<PlayerGifts>(bar.gameObject, "gifts", Label("Gifts", bar));
 		Wire("MORE", bar, "MoreController.OnShopPressed", Add<MoreController>(bar.gameObject).OnShopPressed);
 		Add<Purchaser>(Node("Purchaser", canvas));
-		Add<OneSignalController>(Node("OneSignalController", canvas));
+		if (!Object.FindObjectOfType<OneSignalController>())
+			Object.DontDestroyOnLoad(Add<OneSignalController>(Root("OneSignalController")));
 		Add<AdManager>(Node("AdManager", canvas));
 
 		Transform panels = Node("Panels", canvas).transform;
@@ -205,7 +207,6 @@ public static partial class Scenes
 		GameObject search = Node("Letters", friends);
 		GameObject scroll = Node("Scroll", friends);
 		Add<ScrollRect>(scroll);
-		var letters = new List<Text>();
 		SearchFriendManager manager = Add<SearchFriendManager>(search);
 		foreach (string letter in new[] { "", "", "." }.Concat(Enumerable.Range('A', 26).Select(c => ((char)c).ToString())).Append("#"))
 		{
