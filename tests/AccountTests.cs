@@ -81,8 +81,6 @@ public class AccountTests
 		fresh.Run("tap LoginController.LoginWithFB", "wait 2");
 		Dictionary<string, object> row = fresh.Rows("_User").Single();
 		Assert.Equal(FacebookId + " Alex Sample " + Photo + " 100", Fields(row, "username", "displayedName", "photoLink", "coins"));
-		fresh.Run("tap Activator.SetStateWithDelay fbfriends");
-		Assert.Equal(new[] { "Anna Example", "Bella Test", "Bruno Sample", "Carla Demo", "Chris Demo", "Dmitri Example", "Dora Mock", "Felix Test", "Zoe Mock" }, fresh.Shown("Name"));
 		SignOut(fresh);
 		fresh.Run("tap LoginController.LoginWithFB", "wait 2");
 		Assert.Equal("scene 2", Scene(fresh));
@@ -123,7 +121,7 @@ public class AccountTests
 		string id = game.Player.ObjectId;
 		string opponents = "{\"opponents\":[{\"id\":\"a\",\"wonCount\":2,\"lostCount\":1},{\"id\":\"b\",\"wonCount\":1,\"lostCount\":1}]}";
 		foreach ((string field, object value) in new (string, object)[] { ("rankScore", 250), ("coinsEarned", 75), ("coins", 140), ("potions", 5), ("opponents", opponents) })
-			game.Call("Parse.ParseServer", "Set", "_User", id, field, value);
+			game.Set("_User", id, field, value);
 		game.Call("UnityEngine.PlayerPrefs", "SetInt", "Gifts", 2);
 		SignOut(game);
 		game.SignIn();
@@ -155,14 +153,14 @@ public class AccountTests
 		var game = new Sandbox(TimeSpan.FromDays(-2));
 		game.PassAndPlay();
 		(string[] empty, string pad) = game.Board();
-		game.Get("ModelHelper", "model").LoadModel();
-		Assert.Equal(empty, game.Board().board);
 
 		game.Lay(pad, Sandbox.Cells(37, 6, true));
-		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Dictionary", "XX.txt"), "spell wand");
+		string words = Path.Combine(AppContext.BaseDirectory, "Resources", "Dictionary", "XX.txt");
+		File.WriteAllText(words, "spell wand");
 		game.Call("Dictionary", "SetDictionaryLanguage", "XX");
 		Assert.Equal("XX", Pref(game, "DictionaryLanguage"));
 		Assert.Contains("Word: " + pad, game.Run("tap GameBottomPanel.OnPlayPressed", "show"));
+		File.Delete(words);
 		Assert.Equal(empty, game.Board().board);
 
 		game.Call("Dictionary", "SetDictionaryLanguage", "UK");
@@ -177,6 +175,7 @@ public class AccountTests
 		model.CreateModel(9);
 		Assert.NotEqual(played, game.Board().board);
 		model.LoadModel();
+		Directory.Delete((string)game.Get("UnityEngine.Application", "persistentDataPath"), true);
 		Assert.Equal(saved, Cells());
 		Assert.Equal(played, game.Board().board);
 

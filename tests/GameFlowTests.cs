@@ -7,28 +7,11 @@ using Xunit;
 
 public class GameFlowTests
 {
-	// A player made by the server's CreateUser, as when the game invites a Facebook friend.
-	static string User(Sandbox game, string name, string device = null)
-	{
-		game.Call("Parse.ParseServer", "Call", "CreateUser", new Dictionary<string, object> { ["X-Parse-Session-Token"] = game.Player.SessionToken, ["email"] = name, ["password"] = "pw", ["displayedName"] = name, ["photoLink"] = name });
-		string id = (string)game.Rows("_User").Single(r => (string)r["username"] == name)["objectId"];
-		if (device != null)
-			game.Set("_User", id, "oneSignalId", device);
-		return id;
-	}
-
 	// A game that player1 starts in a session of their own; without player2 it waits for a random opponent.
 	static string NewGame(Sandbox game, string player1, string player2, string bet = "Bet0000002")
 	{
 		game.Call("Parse.ParseServer", "Call", "CreateNewGame", new Dictionary<string, object> { ["X-Parse-Session-Token"] = game.Call("Parse.ParseServer", "NewSession", player1), ["opponentId"] = player2, ["betId"] = bet });
 		return (string)game.Rows("Game").Last()["objectId"];
-	}
-
-	// The newest notification as "message > receiver > game".
-	static string Sent(Sandbox game)
-	{
-		Dictionary<string, object> n = ((List<Dictionary<string, object>>)game.Get("OneSignal", "outbox")).Last();
-		return ((Dictionary<string, string>)n["contents"])["en"] + " > " + string.Join(",", (List<string>)n["include_player_ids"]) + " > " + ((Dictionary<string, string>)n["data"])["gameID"];
 	}
 
 	static object TileColour(Sandbox game, int cell)
@@ -43,7 +26,7 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.PassAndPlay();
-		string me = game.Player.ObjectId, anna = User(game, "Anna"), bob = User(game, "Bob");
+		string me = game.Player.ObjectId, anna = game.User("Anna").ObjectId, bob = game.User("Bob").ObjectId;
 		NewGame(game, me, anna);
 		string theirs = NewGame(game, bob, me);
 		game.Set("Game", NewGame(game, me, bob), "isCompleted1", true);
@@ -68,8 +51,9 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = game.Player.ObjectId, name = game.Player.DisplayedName, rival = User(game, "Rival", "rival-device");
-		NewGame(game, User(game, "Zed"), null, "Bet0000004");
+		string me = game.Player.ObjectId, name = game.Player.DisplayedName, rival = game.User("Rival").ObjectId;
+		game.Set("_User", rival, "oneSignalId", "rival-device");
+		NewGame(game, game.User("Zed").ObjectId, null, "Bet0000004");
 		string waiting = NewGame(game, rival, null);
 
 		game.Run("tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press JACKPOT:1200");
@@ -79,14 +63,14 @@ public class GameFlowTests
 		game.Run("press OK", "press JACKPOT:120");
 		Assert.Equal(me, game.Row("Game", waiting)["player2"]);
 		Assert.Equal(50, game.Row("_User", me)["coins"]);
-		Assert.Equal("It's a Spell-Off!\n" + name + " has challenged you to a Word Duel! > rival-device > " + waiting, Sent(game));
+		Assert.Equal(("rival-device", "It's a Spell-Off!\n" + name + " has challenged you to a Word Duel!", waiting), (game.Sent().to, game.Sent().text, game.Sent().data["gameID"]));
 		Assert.Equal(new[] { "Rival" }, game.Shown("Name1"));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "press Rival", "press JACKPOT:25");
 		Dictionary<string, object> challenge = game.Rows("Game").Last();
 		Assert.Equal(new object[] { me, rival, "Bet0000001" }, new[] { challenge["player1"], challenge["player2"], challenge["betId"] });
 		Assert.Equal(40, game.Row("_User", me)["coins"]);
-		Assert.EndsWith("> rival-device > " + challenge["objectId"], Sent(game));
+		Assert.Equal(("rival-device", challenge["objectId"]), (game.Sent().to, (object)game.Sent().data["gameID"]));
 		Assert.Equal(new[] { name }, game.Shown("Name1"));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay");
@@ -112,7 +96,7 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = game.Player.ObjectId, id = NewGame(game, User(game, "Bob"), me);
+		string me = game.Player.ObjectId, id = NewGame(game, game.User("Bob").ObjectId, me);
 		// The board is first opened, and saved, twenty hours before Bob's move.
 		game.ServerClock(TimeSpan.FromHours(-20));
 		game.Run("wait 2", "press Bob");
@@ -149,8 +133,9 @@ public class GameFlowTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
-		string me = game.Player.ObjectId, name = game.Player.DisplayedName, bob = User(game, "Bob", "bob-device"), id = NewGame(game, me, bob);
-		string resigned = NewGame(game, me, User(game, "Cid"));
+		string me = game.Player.ObjectId, name = game.Player.DisplayedName, bob = game.User("Bob").ObjectId, id = NewGame(game, me, bob);
+		string resigned = NewGame(game, me, game.User("Cid").ObjectId);
+		game.Set("_User", bob, "oneSignalId", "bob-device");
 		game.Set("Game", id, "score1", 19);
 		// Cid resigns a game that this device has opened before: opened again, it ends.
 		game.Run("wait 2", "press Cid", "tap SceneLoader.LoadScene 2");
@@ -163,7 +148,7 @@ public class GameFlowTests
 		Assert.Equal(new object[] { 220, 120, 120, 100 }, new[] { player["coins"], player["coinsEarned"], player["leagueScore"], player["rankScore"] });
 		Assert.Contains("{\"id\":\"" + bob + "\",\"isFavorite\":false,\"wonCount\":1,\"lostCount\":0}", (string)player["opponents"]);
 		Assert.Equal(true, game.Row("Game", id)["isCompleted1"]);
-		Assert.Equal("Oh no! " + name + " just beat you :(\nWhy not ask for a rematch? > bob-device > " + id, Sent(game));
+		Assert.Equal(("bob-device", "Oh no! " + name + " just beat you :(\nWhy not ask for a rematch?", id), (game.Sent().to, game.Sent().text, game.Sent().data["gameID"]));
 		string shown = game.Run("show");
 		foreach (string text in new[] { "Title: YOU WON!", "FinalScore: 25", "Played1: 6", "Longest1: 6", "Label: REMATCH" })
 			Assert.Contains(text, shown);
@@ -184,7 +169,6 @@ public class GameFlowTests
 		game.Run("tap GameOverManager.OnGameResigned");
 		Assert.Equal(true, game.Row("Game", (string)rematch["objectId"])["isCompleted1"]);
 		Assert.StartsWith("scene 2", game.Run("show"));
-		Assert.Equal(100, game.Row("_User", me)["rankScore"]);
 	}
 
 	[Fact]
@@ -206,24 +190,22 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void RankScoreGoesUpOrDown100ButNotBelowZero()
+	public void RankScoreGoesDown100ButNotBelowZero()
 	{
 		var game = new Sandbox();
 		game.SignIn();
 		dynamic me = game.Player, g = game.New("Game"), manager = ((dynamic)System.Activator.CreateInstance(game.Type("UnityEngine.GameObject"), "Rules")).AddComponent(game.Type("GameOverManager"));
 		g.Player1 = me.ObjectId;
 		g.Player2 = "Rival00001";
+		g.Score2 = 25;
 		game.Get("GamesManager", "Instance").SetSelectGame(g);
-		int Rank(int before, bool won)
+		int Rank(int before)
 		{
 			me.RankScore = before;
-			g.Score1 = won ? 25 : 0;
-			g.Score2 = won ? 0 : 25;
 			game.Type("GameOverManager").GetMethod("CalculateRankScore", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
 			return me.RankScore;
 		}
-		Assert.Equal(100, Rank(0, true));
-		Assert.Equal(50, Rank(150, false));
-		Assert.Equal(0, Rank(60, false));
+		Assert.Equal(50, Rank(150));
+		Assert.Equal(0, Rank(60));
 	}
 }

@@ -15,14 +15,6 @@ public class OpponentsLeagueTests
 		return ((Task<object>)game.Type("Parse.ParseCloud").GetMethod("CallFunctionAsync").MakeGenericMethod(typeof(object)).Invoke(null, new object[] { function, p })).Result;
 	}
 
-	// Another player on the server, with that league score.
-	static dynamic User(Sandbox game, string name, int leagueScore)
-	{
-		dynamic user = Cloud(game, "CreateUser", "email", name.ToLower() + "@mail.example", "password", "password", "displayedName", name, "photoLink", "");
-		game.Set("_User", (string)user.ObjectId, "leagueScore", leagueScore);
-		return user;
-	}
-
 	// The league table as shown: "position name score" per row, with the header shown above it (null if none).
 	static List<(string header, string row)> Table(Sandbox game)
 	{
@@ -53,7 +45,7 @@ public class OpponentsLeagueTests
 		game.Run("tap OpponentsController.ShowFavouriteOpponents");
 		Assert.Equal(new[] { "NO FAVOURITE OPPONENTS YET" }, game.Shown("NoFavourites"));
 
-		string me = game.Call("Player", "GetCurrentPlayer").ObjectId, anna = User(game, "Anna", 0).ObjectId, ben = User(game, "Ben", 0).ObjectId;
+		string me = game.Call("Player", "GetCurrentPlayer").ObjectId, anna = game.User("Anna").ObjectId, ben = game.User("Ben").ObjectId;
 		game.Set("Game", (string)Cloud(game, "CreateNewGame", "opponentId", anna, "betId", "Bet0000001").ObjectId, "score1", 25);
 		game.Set("Game", (string)Cloud(game, "CreateNewGame", "opponentId", ben, "betId", "Bet0000001").ObjectId, "score2", 25);
 		game.Run("tap Activator.SetStateWithDelay games", "wait 3", "press Anna", "tap FavoriteTest.AddFavorite", "tap SceneLoader.LoadScene 2",
@@ -103,7 +95,9 @@ public class OpponentsLeagueTests
 		game.SignIn();
 		dynamic me = game.Call("Player", "GetCurrentPlayer");
 		string id = me.ObjectId, name = me.DisplayedName, first = me.LeagueId;
-		dynamic anna = User(game, "Anna", 40), ben = User(game, "Ben", 20);
+		dynamic anna = game.User("Anna"), ben = game.User("Ben");
+		game.Set("_User", (string)anna.ObjectId, "leagueScore", 40);
+		game.Set("_User", (string)ben.ObjectId, "leagueScore", 20);
 		game.Set("_User", id, "leagueScore", 60);
 		game.Set("League", first, "participants", new List<object> { ben, me, anna });
 		game.Set("League", first, "isCompleted", true);
@@ -196,7 +190,7 @@ public class OpponentsLeagueTests
 		silver.ObjectId = "LeagueT002";
 		game.Set("League", league, "type", silver);
 		game.Set("League", league, "isCompleted", true);
-		game.Set("League", league, "participantsOrder", string.Join(",", Enumerable.Range(0, 23).Select(i => User(game, "P" + i, 0).ObjectId + " " + (i == 10 ? 91 : 100 - i))));
+		game.Set("League", league, "participantsOrder", string.Join(",", Enumerable.Range(0, 23).Select(i => game.User("P" + i).ObjectId + " " + (i == 10 ? 91 : 100 - i))));
 
 		game.Run("tap Activator.SetStateWithDelay league");
 		var table = Table(game);

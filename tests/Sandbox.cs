@@ -93,6 +93,23 @@ sealed class Sandbox : AssemblyLoadContext
 		Type("Parse.ParseServer").GetField("ClockOffset").SetValue(null, offset);
 	}
 
+	// Another player, made by the server's CreateUser as the game makes an invited Facebook friend.
+	public dynamic User(string name)
+	{
+		Call("Parse.ParseServer", "Call", "CreateUser", new Dictionary<string, object> { ["X-Parse-Session-Token"] = (string)Player.SessionToken, ["email"] = name, ["password"] = "pw", ["displayedName"] = name, ["photoLink"] = name });
+		dynamic user = New("Player");
+		user.ObjectId = (string)Rows("_User").Single(r => (string)r["username"] == name)["objectId"];
+		return user;
+	}
+
+	// A sent notification, counted back from the newest: its receiver, its text and its data.
+	public (string to, string text, Dictionary<string, string> data) Sent(int back = 1)
+	{
+		List<Dictionary<string, object>> outbox = Get("OneSignal", "outbox");
+		Dictionary<string, object> sent = outbox[outbox.Count - back];
+		return (((List<string>)sent["include_player_ids"])[0], ((Dictionary<string, string>)sent["contents"])["en"], (Dictionary<string, string>)sent["data"]);
+	}
+
 	public string SignIn()
 	{
 		return Run("tap LoginController.LoginAsGuest", "wait 2");
@@ -128,10 +145,5 @@ sealed class Sandbox : AssemblyLoadContext
 	public static IEnumerable<int> Cells(int start, int length, bool across)
 	{
 		return Enumerable.Range(0, length).Select(i => start + i * (across ? 1 : 9));
-	}
-
-	public static bool Free(string[] board, IEnumerable<int> cells)
-	{
-		return cells.All(c => board[c / 9][c % 9] != '#' && char.IsLetter(board[c / 9][c % 9]) == false);
 	}
 }

@@ -29,14 +29,6 @@ public class ServicesTests
 		return game.Rows("_User").Single(u => (string)u.GetValueOrDefault("username") == username);
 	}
 
-	// A sent notification, counted back from the newest: its receiver, its text and its data.
-	static (string to, string text, IDictionary data) Sent(Sandbox game, int back = 1)
-	{
-		List<Dictionary<string, object>> outbox = game.Get("OneSignal", "outbox");
-		Dictionary<string, object> sent = outbox[outbox.Count - back];
-		return (((IList)sent["include_player_ids"])[0] as string, ((IDictionary)sent["contents"])["en"] as string, (IDictionary)sent["data"]);
-	}
-
 	[Fact]
 	public void ShopGrantsOnlyPaidPurchasesAndAdsStopOnceRemoved()
 	{
@@ -94,28 +86,28 @@ public class ServicesTests
 		game.Call("OneSignalController", "SendSentGiftNotification", BellaUrl);
 		game.Run("tap Activator.SetStateWithDelay fbfriends", "press Bella Test");
 		Assert.Empty(game.Get("OneSignal", "outbox"));
-		game.Call("Parse.ParseServer", "Set", "_User", (string)User(game, BellaUrl)["objectId"], "oneSignalId", "bella-device");
+		game.Set("_User", (string)User(game, BellaUrl)["objectId"], "oneSignalId", "bella-device");
 		game.Run("press JACKPOT:25", "wait 1");
-		var challenge = Sent(game);
+		var challenge = game.Sent();
 		Assert.Equal(("bella-device", "It's a Spell-Off!\nAlex Sample has challenged you to a Word Duel!", game.SelectedGame.ObjectId), (challenge.to, challenge.text, challenge.data["gameID"]));
 
 		game.Run("drag p0 37", "drag p0 38", "drag p0 39", "drag p0 40", "drag p0 41", "drag p0 42");
 		// The server clock runs a day behind while the turn is saved, so Bella's day to answer is over at once and the player wins.
 		game.ServerClock(TimeSpan.FromDays(-1));
 		game.Run("tap GameBottomPanel.OnPlayPressed", "wait 2");
-		Assert.Equal("bella-device", Sent(game, 2).to);
-		Assert.StartsWith("Hey, Wizard!", Sent(game, 2).text);
-		Assert.Equal("bella-device", Sent(game).to);
-		Assert.StartsWith("Oh no! Alex Sample just beat you", Sent(game).text);
+		Assert.Equal("bella-device", game.Sent(2).to);
+		Assert.StartsWith("Hey, Wizard!", game.Sent(2).text);
+		Assert.Equal("bella-device", game.Sent().to);
+		Assert.StartsWith("Oh no! Alex Sample just beat you", game.Sent().text);
 		Assert.Equal(115, Convert.ToInt32(User(game, Me)["coins"]));
 
 		game.Call("OneSignalController", "SendSentGiftNotification", BellaUrl);
 		game.Run("wait 1");
-		Assert.Equal(("bella-device", "Gift"), (Sent(game).to, Sent(game).data["notificationType"]));
+		Assert.Equal(("bella-device", "Gift"), (game.Sent().to, game.Sent().data["notificationType"]));
 
 		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.PassAndPlay", "wait 1");
 		string own = game.SelectedGame.ObjectId;
-		Assert.Equal((device, own), (Sent(game).to, Sent(game).data["gameID"]));
+		Assert.Equal((device, own), (game.Sent().to, game.Sent().data["gameID"]));
 		// Opened on the board, it takes the player to its game once back at the menu.
 		game.Run("push", "tap SceneLoader.LoadScene 2", "wait 1");
 		Assert.Contains("scene 4", game.Run("show"));

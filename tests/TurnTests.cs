@@ -98,11 +98,11 @@ public class TurnTests
 		rival.Password = "password";
 		rival.SignUpAsync().Wait();
 		game.Call("Parse.ParseUser", "LogOutAsync");
-		game.Call("Parse.ParseServer", "Set", "_User", (string)rival.ObjectId, "oneSignalId", "rival-device");
+		game.Set("_User", (string)rival.ObjectId, "oneSignalId", "rival-device");
 		game.SignIn();
 		game.Run("tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press <b>10</b>", "wait 1");
 		string id = (string)GameRow(game)["objectId"];
-		game.Call("Parse.ParseServer", "Set", "Game", id, "player2", (string)rival.ObjectId);
+		game.Set("Game", id, "player2", (string)rival.ObjectId);
 		game.Run("wait 3");
 		(string[] empty, string word) = game.Board();
 
@@ -142,11 +142,9 @@ public class TurnTests
 		Assert.Equal(overStar, Each(turn.GetProperty("actions"), a => a.GetProperty("position").GetInt32()));
 		Assert.Equal(word, string.Concat(Each(turn.GetProperty("actions"), a => a.GetProperty("value").GetString())));
 		Assert.Equal(pad, string.Concat(Each(turn.GetProperty("letters"), l => l.GetString())));
-		dynamic outbox = game.Get("OneSignal", "outbox");
-		dynamic sent = outbox[outbox.Count - 1];
-		Assert.Equal("rival-device", sent["include_player_ids"][0]);
-		Assert.Equal(id, sent["data"]["gameID"]);
-		Assert.Contains("your turn", (string)sent["contents"]["en"]);
+		var sent = game.Sent();
+		Assert.Equal(("rival-device", id), (sent.to, sent.data["gameID"]));
+		Assert.Contains("your turn", sent.text);
 		Assert.Equal(ads + 1, (int)game.Get("UnityEngine.Advertisements.Advertisement", "shownCount"));
 	}
 
@@ -169,7 +167,7 @@ public class TurnTests
 		string second = WordOf(game.Board().pad);
 		Assert.DoesNotContain("Word:", Refused(game, second, Sandbox.Cells(73, 6, true)));  // touches nothing
 		// Under the first word: six new tiles and six taken ones, which with 13 points would win.
-		game.Call("Parse.ParseServer", "Set", "Game", (string)GameRow(game)["objectId"], "score2", 13);
+		game.Set("Game", (string)GameRow(game)["objectId"], "score2", 13);
 		game.Run("wait 3");
 		List<int> below = across.Select(c => c + 9).ToList();
 		game.Lay(second, below);
