@@ -103,12 +103,10 @@ public static class ConfirmLetters
 		Model model = ModelHelper.model;
 		
 		foreach (int letter in newPositions) {
-			// The left and right checks are not limited to the row, so index 17 also looks at 18,
-			// which starts the next row.
-			if(letter + 1 < 81 && (model.cells[letter + 1].state == Cell.State.Letter)) {
+			if(letter % 9 != 8 && (model.cells[letter + 1].state == Cell.State.Letter)) {
 				return true;
 			}
-			if (letter - 1 >= 0 && (model.cells[letter - 1].state == Cell.State.Letter)) {
+			if (letter % 9 != 0 && (model.cells[letter - 1].state == Cell.State.Letter)) {
 				return true;
 			}
 			if (letter + 9 < 81 && (model.cells[letter + 9].state == Cell.State.Letter)) {

@@ -26,10 +26,11 @@ public class FBFriendCell : TableViewCell
         fbfriendsActivator = activatorFriend;
 
         friendPhoto.sprite = _friend.photo != null ? _friend.photo : deafultPhoto;
-        ParseWrapper.LoadFBFriendPhoto(_friend, photo =>
+        ParseWrapper.LoadFBFriendPhoto(friend, photo =>
         {
-            friendPhoto.sprite = photo;
-            _friend.photo = friendPhoto.sprite;
+            if (_friend == friend)
+                friendPhoto.sprite = photo;
+            friend.photo = photo;
         });
         friendName.text = _friend.name;
 

@@ -55,7 +55,7 @@ public class FBFriendsController : MonoBehaviour, ITableViewDataSource
 
     float ITableViewDataSource.GetHeightForRowInTableView(TableView tableView, int row)
     {
-        return row == 0 || (row > 0 && fbFriends[row].name[0] != fbFriends[row-1].name[0]) ? 260f : 194f;
+        return row == 0 || (row > 0 && char.ToUpper(fbFriends[row].name[0]) != char.ToUpper(fbFriends[row-1].name[0])) ? 260f : 194f;
     }
 
     TableViewCell ITableViewDataSource.GetCellForRowInTableView(TableView tableView, int row)

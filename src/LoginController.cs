@@ -10,8 +10,12 @@ public class LoginController : MonoBehaviour
 
     void Awake()
     {
-        // Subscribed in Awake with no matching unsubscribe.
         EventManager.OnPlayerLogged += PlayerLogged;
+    }
+
+    void OnDestroy()
+    {
+        EventManager.OnPlayerLogged -= PlayerLogged;
     }
 
     public void LoginWithFB()

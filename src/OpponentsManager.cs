@@ -62,9 +62,8 @@ public class OpponentsManager : Singleton<OpponentsManager>
         List<Player> opponents = new List<Player>();
         foreach (var opponent in Player.GetCurrentPlayer().Opponents.opponents)
         {
-            if (opponent.isFavorite)
+            if (opponent.isFavorite && opponentPlayers.ContainsKey(opponent.id))
             {
-                // Throws if a favourite's player is not in the cache yet.
                 opponents.Add(opponentPlayers[opponent.id]);
             }
         }
@@ -191,6 +190,7 @@ public class OpponentsManager : Singleton<OpponentsManager>
 					opponentPlayers[((ParseObject)pu).ObjectId] = (Player)pu;
 				}
 			}
+			ModalWindowManager.instance.HideSpinner();
 		});
     }
 
@@ -200,7 +200,7 @@ public class OpponentsManager : Singleton<OpponentsManager>
         if (opponentPlayers.TryGetValue(objectId, out player)){
 			return player;
 		}
-		// Shows a spinner that a later opponent fetch hides.
+		// Shows a spinner that the opponents load or a later opponent fetch hides.
 		Debug.LogError ("No player with id: " + objectId);
 		ModalWindowManager.instance.ShowSpinner ();
 		return null;

@@ -91,7 +91,7 @@ public class ParseWrapper : Singleton<ParseWrapper>
     {
         DataLoader.shouldLogin = true;
 
-        Singleton<ParseWrapper>.Instance.StartCoroutine(
+        fbe = Singleton<ParseWrapper>.Instance.StartCoroutine(
             Singleton<ParseWrapper>.Instance.FBE()
         );
 
@@ -169,6 +169,7 @@ public class ParseWrapper : Singleton<ParseWrapper>
                         EventManager.OnPlayerLogged();
                     }, (arg0) =>
                     {
+                        ModalWindowManager.instance.HideSpinner();
                         Debug.Log(arg0);
                     }));
                 }
@@ -189,10 +190,12 @@ public class ParseWrapper : Singleton<ParseWrapper>
                             EventManager.OnPlayerLogged();
                         }, (arg0) =>
                         {
+                            ModalWindowManager.instance.HideSpinner();
                             Debug.Log(arg0);
                         }));
                     }, (arg0) =>
                     {
+                        ModalWindowManager.instance.HideSpinner();
                         Debug.Log(arg0);
                     }));
                 }
@@ -211,6 +214,7 @@ public class ParseWrapper : Singleton<ParseWrapper>
     {
         if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
         {
+            Singleton<ParseWrapper>.Instance.StopCoroutine(fbe);
             ModalWindowManager.instance.HideSpinner();
         }
     }
@@ -414,9 +418,12 @@ public class ParseWrapper : Singleton<ParseWrapper>
         {
             WWW www = new WWW(friend.photoUrl);
             yield return www;
-            success(UnityEngine.Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+            Texture2D texture = www.texture;
+            www.Dispose();
+            success(UnityEngine.Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
         }
     }
 
     public static string sessionToken;
+    private static Coroutine fbe;
 }

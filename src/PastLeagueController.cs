@@ -211,7 +211,7 @@ public class PastLeagueController : MonoBehaviour, ITableViewDataSource
 
 	private int GetLastStay()
 	{
-		return GetLastMoveDown() - GetLastMoveUp() - 1;
+		return GetLastMoveDown() - GetLastMoveUp();
 	}
 
 	/// <summary>

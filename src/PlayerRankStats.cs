@@ -46,8 +46,6 @@ public class PlayerRankStats : MonoBehaviour
 		Rank currentRank = null;
 		Rank nextRank = Rank.ranks[0];
 
-		// With only one rank the loop never runs, currentRank stays null and the title line
-		// throws.
 		for (int i = 1; i < Rank.ranks.Count; i++)
 		{
 			currentRank = nextRank;
@@ -61,14 +59,19 @@ public class PlayerRankStats : MonoBehaviour
 			}
 		}
 
+		if (rankScore >= 0)
+		{
+			currentRank = nextRank;
+		}
+
 		currentRankTitle.text = currentRank.Title;
 		currentRankDescription.text = currentRank.Description;
 
 		nextRankTitle.text = nextRank.Title;
 		nextRankDescription.text = nextRank.Description;
 
-		// The remainder is negative, so it gives the share of the next rank already reached, e.g.
-		// -30 of 100 gives 0.7.
+		// Below the top rank the remainder is negative, so it gives the share of the next rank
+		// already reached, e.g. -30 of 100 gives 0.7; at the top rank the bar is full.
 		progressBar.value = 1f + (float)rankScore / (float)nextRank.Score;
 	}
 }

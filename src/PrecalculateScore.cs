@@ -95,14 +95,12 @@ public static class PrecalculateScore
 
 		foreach (int p in newPositions)
 		{
-			if (p + 1 < 81 && model.cells[p + 1].state == Cell.State.Letter) // Right
+			if (p % 9 != 8 && model.cells[p + 1].state == Cell.State.Letter) // Right
 			{
 				return true;
 			}
 
-			// A letter at the start of a row has p - 1 at the end of the row above, so this check
-			// also looks across rows.
-			if (p - 1 >= 0 && model.cells[p - 1].state == Cell.State.Letter) // Left
+			if (p % 9 != 0 && model.cells[p - 1].state == Cell.State.Letter) // Left
 			{
 				return true;
 			}

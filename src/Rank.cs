@@ -29,7 +29,7 @@ public class Rank : ParseObject
 
 	/// <summary>
 	/// The same walk as PlayerRankStats.SetPlayer: each next rank's score is taken off until the
-	/// rest goes negative.
+	/// rest goes negative; a rest that never does reaches the top rank.
 	/// </summary>
 	public static Rank GetRankByRankScore(int rankScore)
 	{
@@ -45,6 +45,6 @@ public class Rank : ParseObject
 				break;
 			}
 		}
-		return currentRank;
+		return rankScore >= 0 ? nextRank : currentRank;
 	}
 }

@@ -55,7 +55,7 @@ public class SearchFriendManager : MonoBehaviour {
             while (true)
             {                                               //!< Get needed height.
                 string currentLetter = ((char)(65 + (++counter))).ToString();
-                if (currentLetter == letter.text)
+                if (currentLetter == letter.text || !char.IsLetter(letter.text[0]))
                 {
                     break;
                 }

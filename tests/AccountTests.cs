@@ -41,6 +41,7 @@ public class AccountTests
 	{
 		var game = new Sandbox();
 		game.SignIn();
+		int handlers = ((Delegate)game.Get("EventManager", "OnPlayerLogged")).GetInvocationList().Length;
 		Dictionary<string, object> row = game.Rows("_User").Single();
 		string id = (string)row["objectId"], name = "WW_" + id;
 		Assert.Equal(name + " 100 3 LeagueT001", Fields(row, "username", "coins", "potions", "leagueTypeId"));
@@ -64,6 +65,7 @@ public class AccountTests
 		Assert.Equal("scene 2", Scene(game));
 		Assert.Equal(id, (string)game.Player.ObjectId);
 		Assert.Single(game.Rows("_User"));
+		Assert.Equal(handlers, ((Delegate)game.Get("EventManager", "OnPlayerLogged")).GetInvocationList().Length);
 
 		SignOut(game);
 		game.Call("UnityEngine.PlayerPrefs", "SetString", "GuestUserName", "WW_unknown");
@@ -78,7 +80,10 @@ public class AccountTests
 	public void FacebookSignsUpTurnsAGuestIntoThePlayerAndTakesOverAnInvitedPlayer()
 	{
 		var fresh = new Sandbox();
+		// A cancelled login leaves nothing waiting, so the next one signs up once.
+		fresh.Call("Facebook.Unity.FB", "CancelNextLogin");
 		fresh.Run("tap LoginController.LoginWithFB", "wait 2");
+		Assert.DoesNotContain("Cannot sign up", fresh.Logged("tap LoginController.LoginWithFB", "wait 2"));
 		Dictionary<string, object> row = fresh.Rows("_User").Single();
 		Assert.Equal(FacebookId + " Alex Sample " + Photo + " 100", Fields(row, "username", "displayedName", "photoLink", "coins"));
 		SignOut(fresh);

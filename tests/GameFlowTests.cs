@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Xunit;
@@ -81,14 +80,10 @@ public class GameFlowTests
 		Assert.StartsWith("scene 4", game.Run("show"));
 
 		// Nobody waits at this bet, so the new game has no opponent to challenge yet.
-		var errors = new StringWriter();
-		TextWriter stderr = Console.Error;
-		Console.SetError(TextWriter.Synchronized(errors));
-		game.Run("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press JACKPOT:25");
-		Console.SetError(stderr);
+		string errors = game.Logged("tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay newgame", "tap SelectOpponentController.RandomOpponent", "press JACKPOT:25");
 		Assert.False(game.Rows("Game").Last().ContainsKey("player2"));
 		Assert.StartsWith("scene 4", game.Run("show"));
-		Assert.DoesNotContain("SelectBetController", errors.ToString());
+		Assert.DoesNotContain("SelectBetController", errors);
 	}
 
 	[Fact]

@@ -15,6 +15,11 @@ public class OpponentsLeagueTests
 		return ((Task<object>)game.Type("Parse.ParseCloud").GetMethod("CallFunctionAsync").MakeGenericMethod(typeof(object)).Invoke(null, new object[] { function, p })).Result;
 	}
 
+	static dynamic Find(Sandbox game, string type)
+	{
+		return game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(game.Type(type)).Invoke(null, null);
+	}
+
 	// The league table as shown: "position name score" per row, with the header shown above it (null if none).
 	static List<(string header, string row)> Table(Sandbox game)
 	{
@@ -142,15 +147,15 @@ public class OpponentsLeagueTests
 		var game = new Sandbox();
 		game.SignIn();
 		game.Run("tap Activator.SetStateWithDelay profile");
-		dynamic Find(string type) => game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(game.Type(type)).Invoke(null, null);
-		dynamic stats = Find("PlayerRankStats"), bar = Find("UnityEngine.UI.Slider");
-		foreach ((int score, string current, string next, float progress) in new[] { (0, "Apprentice", "Novice", 0f), (300, "Novice", "Adept", 0.25f), (7000, "Archmage", "Grand Wizard", 1f) })
+		dynamic stats = Find(game, "PlayerRankStats"), bar = Find(game, "UnityEngine.UI.Slider");
+		foreach ((int score, string current, string next, float progress) in new[] { (0, "Apprentice", "Novice", 0f), (300, "Novice", "Adept", 0.25f), (7000, "Grand Wizard", "Grand Wizard", 1f) })
 		{
 			dynamic player = game.New("Player");
 			player.RankScore = score;
 			stats.SetPlayer(player);
 			Assert.Equal(new[] { current, next }, new[] { game.Shown("CurrentRank").Single(), game.Shown("NextRank").Single() });
 			Assert.Equal(progress, (float)bar.value, 3);
+			Assert.Equal(current, (string)game.Call("Rank", "GetRankByRankScore", score).Title);
 		}
 	}
 
@@ -197,6 +202,9 @@ public class OpponentsLeagueTests
 		Assert.Equal(Enumerable.Range(1, 23).Select(p => p + " P" + (p - 1) + " " + (p == 11 ? 91 : 101 - p)), table.Select(r => r.row));
 		string Zone(int position) => "THESE PLAYERS WILL " + (position <= 11 ? "BE PROMOTED TO THE GOLD" : position <= 13 ? "STAY IN THE SILVER" : "BE RELEGATED TO THE BRONZE") + " LEAGUE";
 		Assert.All(new[] { 1, 12, 14 }, p => Assert.NotNull(table[p - 1].header));
+		object controller = Find(game, "PastLeagueController");
+		var height = game.Type("ITableViewDataSource").GetMethod("GetHeightForRowInTableView");
+		Assert.Equal(new[] { 0, 11, 13 }, Enumerable.Range(0, 23).Where(row => (float)height.Invoke(controller, new object[] { null, row }) == 398));
 		Assert.All(table.Where(r => r.header != null), r => Assert.Equal(Zone(int.Parse(r.row.Split(' ')[0])), r.header));
 	}
 }

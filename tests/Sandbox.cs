@@ -57,6 +57,17 @@ sealed class Sandbox : AssemblyLoadContext
 		return output.ToString();
 	}
 
+	// What the engine logs (to standard error) while the commands run.
+	public string Logged(params string[] commands)
+	{
+		var errors = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(TextWriter.Synchronized(errors));
+		Run(commands);
+		Console.SetError(stderr);
+		return errors.ToString();
+	}
+
 	// The texts a show prints under that object name, in screen order.
 	public List<string> Shown(string name)
 	{

@@ -10,11 +10,14 @@ public static partial class Scenes
 	static void BuildSignIn(Transform canvas)
 	{
 		Add<ExtraParseInitialization>(Root("ExtraParseInitialization"));
-		Add<ParseWrapper>(Root("ParseWrapper"));
-		Add<GamesManager>(Root("GamesManager"));
-		Add<OpponentsManager>(Root("OpponentsManager"));
-		Add<FbFriendManager>(Root("FbFriendManager"));
-		Add<ParseDate>(Root("ParseDate"));
+		if (!Object.FindObjectOfType<ParseWrapper>())
+		{
+			Add<ParseWrapper>(Root("ParseWrapper"));
+			Add<GamesManager>(Root("GamesManager"));
+			Add<OpponentsManager>(Root("OpponentsManager"));
+			Add<FbFriendManager>(Root("FbFriendManager"));
+			Add<ParseDate>(Root("ParseDate"));
+		}
 		Add<DataLoader>(Node("DataLoader", canvas));
 		GameObject login = Node("Login", canvas);
 		GameObject loading = Label("Loading", canvas, "LOADING...", false).gameObject;

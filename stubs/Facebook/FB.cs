@@ -26,7 +26,7 @@ namespace Facebook.Unity
 	{
 		public string RawResult { get; }
 		public string Error { get; }
-		public bool Cancelled => false;
+		public bool Cancelled { get; init; }
 		public IDictionary<string, object> ResultDictionary { get; }
 
 		public Result(Dictionary<string, object> dict, string error = null)
@@ -42,6 +42,7 @@ namespace Facebook.Unity
 		static readonly JsonElement account = JsonDocument.Parse(typeof(FB).Assembly.GetManifestResourceStream(
 			typeof(FB).Assembly.GetManifestResourceNames().First(n => n.EndsWith("account.json")))).RootElement;
 		static int requestCount;
+		static bool cancelNext;
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
@@ -53,8 +54,17 @@ namespace Facebook.Unity
 			onInitComplete();
 		}
 
+		// Only a test's own call: the player closes the next login dialog.
+		public static void CancelNextLogin() => cancelNext = true;
+
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
 		{
+			if (cancelNext)
+			{
+				cancelNext = false;
+				callback?.Invoke(new Result(null) { Cancelled = true });
+				return;
+			}
 			IsLoggedIn = true;
 			callback?.Invoke(new Result(new Dictionary<string, object> { ["user_id"] = account.GetProperty("id").GetString(), ["granted_permissions"] = new List<object>(permissions) }));
 		}

@@ -182,6 +182,11 @@ namespace UnityEngine
 			return co;
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			routine.done = true;
+		}
+
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this))

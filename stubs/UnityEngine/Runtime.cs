@@ -161,13 +161,17 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public Texture2D texture { get; }
 
 		public WWW(string url)
 		{
 			texture = new Texture2D(128, 128) { name = url };
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 }
