@@ -25,7 +25,7 @@ public class AccountTests
 	}
 
 	// Logs out through Parse and goes back to the sign-in scene, as a restarted game would be.
-	static void SignOut(Sandbox game)
+	internal static void SignOut(Sandbox game)
 	{
 		game.Call("Parse.ParseUser", "LogOutAsync");
 		game.Call("SceneLoader", "SLoadScene", "1");

@@ -91,6 +91,13 @@ public class OpponentsLeagueTests
 		game.Run("tap FavoriteTest.AddFavorite", "tap SceneLoader.LoadScene 2", "tap Activator.SetStateWithDelay opponents", "tap OpponentsController.ShowFavouriteOpponents");
 		Assert.Equal(new[] { "Ben" }, game.Shown("Opponent"));
 		Assert.Equal(new[] { "1" }, game.Shown("Max"));
+
+		// A favourite whose account the server no longer has is left out.
+		game.Set("_User", me, "opponents", ((string)game.Row("_User", me)["opponents"]).Replace("[", "[{\"id\":\"gone\",\"isFavorite\":true,\"wonCount\":0,\"lostCount\":0},"));
+		AccountTests.SignOut(game);
+		game.SignIn();
+		game.Run("tap Activator.SetStateWithDelay opponents", "tap OpponentsController.ShowFavouriteOpponents");
+		Assert.Equal(new[] { "Ben" }, game.Shown("Name"));
 	}
 
 	[Fact]

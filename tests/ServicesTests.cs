@@ -28,6 +28,20 @@ public class ServicesTests
 		return game.Rows("_User").Single(u => (string)u.GetValueOrDefault("username") == username);
 	}
 
+	static Sandbox FacebookFriends()
+	{
+		var game = new Sandbox();
+		game.Run("tap LoginController.LoginWithFB", "wait 2", "tap Activator.SetStateWithDelay fbfriends");
+		return game;
+	}
+
+	// How far the friends list is scrolled.
+	static float Scrolled(Sandbox game)
+	{
+		object content = game.Type("SearchFriendManager").GetField("content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Get("SearchFriendManager", "instance"));
+		return ((dynamic)content).anchoredPosition.y;
+	}
+
 	[Fact]
 	public void ShopGrantsOnlyPaidPurchasesAndAdsStopOnceRemoved()
 	{
@@ -125,16 +139,18 @@ public class ServicesTests
 	[Fact]
 	public void FacebookFriendsAreListedFilteredAndChallenged()
 	{
-		var game = new Sandbox();
-		game.Run("tap LoginController.LoginWithFB", "wait 2", "tap Activator.SetStateWithDelay fbfriends");
-		Assert.Equal(new[] { "Anna Example", "Bella Test", "Bruno Sample", "Carla Demo", "Chris Demo", "Dmitri Example", "Dora Mock", "Felix Test", "Zoe Mock" }, game.Shown("Name"));
+		var game = FacebookFriends();
+		Assert.Equal(new[] { "#Team Blue", "Anna Example", "Bella Test", "Bruno Sample", "Carla Demo", "Chris Demo", "Dmitri Example", "Dora Mock", "Felix Test", "Zoe Mock" }, game.Shown("Name"));
 
-		object content = game.Type("SearchFriendManager").GetField("content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Get("SearchFriendManager", "instance"));
-		Func<float> scrolled = () => ((dynamic)content).anchoredPosition.y;
 		Assert.Contains("no button", game.Run("tap SearchFriendManager.OnLetterPressed E"));
-		Assert.Equal(0, scrolled());
+		Assert.Equal(0, Scrolled(game));
+		// "#Team Blue" is the first row, so # scrolls less than A, the second.
+		game.Run("tap SearchFriendManager.OnLetterPressed #");
+		var other = FacebookFriends();
+		other.Run("tap SearchFriendManager.OnLetterPressed A");
+		Assert.True(Scrolled(game) < Scrolled(other));
 		game.Run("tap SearchFriendManager.OnLetterPressed D");
-		Assert.True(scrolled() > 0);
+		Assert.True(Scrolled(game) > 0);
 
 		game.Run("type SearchField mo");
 		Assert.Equal(new[] { "Carla Demo", "Chris Demo", "Dora Mock", "Zoe Mock" }, game.Shown("Name"));
