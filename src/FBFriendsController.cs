@@ -64,7 +64,7 @@ public class FBFriendsController : MonoBehaviour, ITableViewDataSource
 
         if (cell == null)
         {
-            cell = (Instantiate(cellPrefab.gameObject) as GameObject).GetComponent<FBFriendCell>();
+            cell = Instantiate(cellPrefab.gameObject).GetComponent<FBFriendCell>();
         }
 
         cell.Init(fbFriends[row], selectBetActivator, fbFriendsActivator);

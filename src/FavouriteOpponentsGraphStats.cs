@@ -22,8 +22,8 @@ public class FavouriteOpponentsGraphStats : MonoBehaviour
     {
         tTotalCount.text = (wonCount + loseCount).ToString();
         tWonCount.text = wonCount.ToString();
-        tWonPercent.text = wonCount + loseCount == 0 ? "0%" : ((float)wonCount/(float)(wonCount + loseCount) * 100f).ToString() + "%";
+        tWonPercent.text = wonCount + loseCount == 0 ? "0%" : ((float)wonCount/(wonCount + loseCount) * 100f).ToString() + "%";
         tLostCount.text = loseCount.ToString();
-        tLostPercent.text = wonCount + loseCount == 0 ? "0%" : ((float)loseCount/(float)(wonCount + loseCount) * 100f).ToString() + "%";
+        tLostPercent.text = wonCount + loseCount == 0 ? "0%" : ((float)loseCount/(wonCount + loseCount) * 100f).ToString() + "%";
     }
 }

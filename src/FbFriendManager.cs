@@ -121,11 +121,11 @@ public class FbFriendManager : Singleton<FbFriendManager>
         {
             FbFriend testFriend = new FbFriend();
             testFriend.id = testFriend.GetHashCode().ToString();
-            testFriend.name += (char)("A"[0] + Random.Range(0, 24));
-            testFriend.name += (char)("A"[0] + Random.Range(0, 24));
-            testFriend.name += (char)("A"[0] + Random.Range(0, 24));
-            testFriend.name += (char)("A"[0] + Random.Range(0, 24));
-            testFriend.name += (char)("A"[0] + Random.Range(0, 24));
+            testFriend.name += (char)('A' + Random.Range(0, 24));
+            testFriend.name += (char)('A' + Random.Range(0, 24));
+            testFriend.name += (char)('A' + Random.Range(0, 24));
+            testFriend.name += (char)('A' + Random.Range(0, 24));
+            testFriend.name += (char)('A' + Random.Range(0, 24));
 
             fbfriends.Add(testFriend);
         }

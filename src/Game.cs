@@ -221,8 +221,7 @@ public class Game : ParseObject
     public TimeSpan TimeLeft()
     {
         var seconds = UpdatedAt.Value.CompareTo(ParseDate.GetDate()) == 1 ? UpdatedAt.Value.Subtract(ParseDate.GetDate()).TotalSeconds : 0;
-        var date = UpdatedAt.Value.AddHours(23).AddMinutes(59).AddSeconds(59) - (ParseDate.GetDate().AddSeconds(seconds));
-        return date;
+        return UpdatedAt.Value.AddHours(23).AddMinutes(59).AddSeconds(59) - (ParseDate.GetDate().AddSeconds(seconds));
     }
 
     public bool IsLocalTurn()

@@ -70,7 +70,7 @@ public class GameOverManager: MonoBehaviour {
 		}
 		game.Save();
 		Singleton<GamesManager>.Instance.RemoveGame(game);
-        SceneLoader.SLoadScene(2.ToString());
+        SceneLoader.SLoadScene("2");
 	}
 
 	/// <summary>

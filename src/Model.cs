@@ -138,14 +138,12 @@ public class Model
     /// </summary>
     public int GetObstacleTypeByCell(Cell cell)
     {
-	    int type;
 	    try {
-		    type = obstaclesTypeIndexes[obstaclesCellsIndexes.IndexOf(cells.IndexOf(cell))];
+		    return obstaclesTypeIndexes[obstaclesCellsIndexes.IndexOf(cells.IndexOf(cell))];
 	    }
 	    catch {
 		    return 0;
 	    }
-	    return type;
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ public class OneSignalController : MonoBehaviour
 	{
 		ParseWrapper.GetFBFriendByUsername(id, delegate(ParseUser arg0) {
 			// Throws if the friend has no "oneSignalId" saved.
-			SendNotificationAction.Invoke("Wizarding Wow!\n" + Player.GetCurrentPlayer().DisplayedName + " has sent you a Gift!", ((Player)arg0)["oneSignalId"].ToString(), null, NotificationType.Gift);
+			SendNotificationAction.Invoke("Wizarding Wow!\n" + Player.GetCurrentPlayer().DisplayedName + " has sent you a Gift!", arg0["oneSignalId"].ToString(), null, NotificationType.Gift);
 		}, delegate (object arg0) {
 		});
 	}
@@ -139,7 +139,7 @@ public class OneSignalController : MonoBehaviour
 	public static void SendAskGiftNotification(string id)
 	{
 		ParseWrapper.GetFBFriendByUsername(id, delegate(ParseUser arg0) {
-			SendNotificationAction.Invoke(Player.GetCurrentPlayer().DisplayedName + " has asked for help!\nSend them a Gift now?", ((Player)arg0)["oneSignalId"].ToString(), null, NotificationType.Gift);
+			SendNotificationAction.Invoke(Player.GetCurrentPlayer().DisplayedName + " has asked for help!\nSend them a Gift now?", arg0["oneSignalId"].ToString(), null, NotificationType.Gift);
 		}, delegate (object arg0) {
 		});
 	}

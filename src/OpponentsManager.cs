@@ -81,7 +81,7 @@ public class OpponentsManager : Singleton<OpponentsManager>
             {
                 opponent.isFavorite = isFavorite;
                 Player.GetCurrentPlayer().Opponents = opponents;
-				((ParseObject)Player.GetCurrentPlayer()).SaveAsync();
+				Player.GetCurrentPlayer().SaveAsync();
                 break;
             }
         }
@@ -116,7 +116,7 @@ public class OpponentsManager : Singleton<OpponentsManager>
                 }
 
                 Player.GetCurrentPlayer().Opponents = opponents;
-				((ParseObject)Player.GetCurrentPlayer()).SaveAsync();
+				Player.GetCurrentPlayer().SaveAsync();
                 break;
             }
         }
@@ -135,10 +135,10 @@ public class OpponentsManager : Singleton<OpponentsManager>
         {
             // The opponent is whichever side of the game is not the current player; a null side
             // means no opponent has joined.
-            string opponentId = ((ParseObject)Player.GetCurrentPlayer()).ObjectId == game.Player1 ? game.Player2 : game.Player1;
+            string opponentId = Player.GetCurrentPlayer().ObjectId == game.Player1 ? game.Player2 : game.Player1;
             if (opponentId == null) continue;
 			// GetIDsOnly builds a new list per game, so the check costs the full list each time.
-			if (!opponents.GetIDsOnly().Contains(opponentId) && opponentId != ((ParseObject)Player.GetCurrentPlayer()).ObjectId)
+			if (!opponents.GetIDsOnly().Contains(opponentId) && opponentId != Player.GetCurrentPlayer().ObjectId)
             {
                 Debug.Log(opponentId);
                 Opponent opp = new Opponent { id = opponentId, isFavorite = false, wonCount = 0, lostCount = 0 };
@@ -160,15 +160,15 @@ public class OpponentsManager : Singleton<OpponentsManager>
 		if (opponents.opponents.Count != Player.GetCurrentPlayer().Opponents.opponents.Count)
 		{
 			Player.GetCurrentPlayer().Opponents = opponents;
-			((ParseObject)Player.GetCurrentPlayer()).SaveAsync();
+			Player.GetCurrentPlayer().SaveAsync();
 		}
     }
 
     public Opponent GetOpponentByPlayer(Player player)
     {
-        if (Player.GetCurrentPlayer().Opponents.GetIDsOnly().Contains(((ParseObject)player).ObjectId))
+        if (Player.GetCurrentPlayer().Opponents.GetIDsOnly().Contains(player.ObjectId))
         {
-            return Player.GetCurrentPlayer().Opponents.opponents[Player.GetCurrentPlayer().Opponents.GetIDsOnly().IndexOf(((ParseObject)player).ObjectId)];
+            return Player.GetCurrentPlayer().Opponents.opponents[Player.GetCurrentPlayer().Opponents.GetIDsOnly().IndexOf(player.ObjectId)];
         }
         return null;
     }
@@ -185,9 +185,9 @@ public class OpponentsManager : Singleton<OpponentsManager>
 
 		ParseWrapper.LoadOpponents (ids, delegate(List<ParseUser> opponents) {
 			foreach (var pu in opponents) {
-				if (((ParseObject)pu).ObjectId != ((ParseObject)Player.GetCurrentPlayer()).ObjectId)
+				if (pu.ObjectId != Player.GetCurrentPlayer().ObjectId)
 				{
-					opponentPlayers[((ParseObject)pu).ObjectId] = (Player)pu;
+					opponentPlayers[pu.ObjectId] = (Player)pu;
 				}
 			}
 			ModalWindowManager.instance.HideSpinner();

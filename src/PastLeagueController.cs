@@ -111,13 +111,13 @@ public class PastLeagueController : MonoBehaviour, ITableViewDataSource
 
 			// A league created on today's date, or a finished one whose week has not yet ended by
 			// server time, is shown as the week before.
-			if (leagueStart.Date == DateTime.Today.Date || (currentLeague.IsCompleted && leagueStart.Date.AddDays((double)7).CompareTo(ParseDate.GetDate()) > 0))
+			if (leagueStart.Date == DateTime.Today.Date || (currentLeague.IsCompleted && leagueStart.Date.AddDays(7).CompareTo(ParseDate.GetDate()) > 0))
 			{
-				leagueStart = leagueStart.Date.AddDays(-(double)7);
+				leagueStart = leagueStart.Date.AddDays(-7);
 			}
 
 			// The range runs from the day after that Monday to seven days after it.
-			leagueDuration.text = "FROM <b>" + leagueStart.Date.AddDays((double)1).ToString("d") + "</b>" + " TO <b>" + leagueStart.Date.AddDays((double)7).ToString("d") + "</b>";
+			leagueDuration.text = "FROM <b>" + leagueStart.Date.AddDays(1).ToString("d") + "</b>" + " TO <b>" + leagueStart.Date.AddDays(7).ToString("d") + "</b>";
 		});
 	}
 

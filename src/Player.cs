@@ -289,9 +289,8 @@ public class Player : ParseUser
 						Scrolls = "00000";
 					int[] scr = GetPlayerScrolls ();
 					scr [LeagueManager.GetLeagueNumber()] = 1;
-					// Converts each 0/1 back to its digit character (48 is '0'), e.g. {1,0,0,1,0}
-					// becomes "10010".
-					Scrolls = new string (Array.ConvertAll <int, char>(scr, delegate(int x) {return (char)(48 + x);}));
+					// Converts each 0/1 back to its digit character, e.g. {1,0,0,1,0} becomes "10010".
+					Scrolls = new string (Array.ConvertAll <int, char>(scr, delegate(int x) {return (char)('0' + x);}));
 				}
 
 				// Reset before the zone check; GetPlayerZone is read after this.

@@ -15,7 +15,7 @@ public class PlayerCoins : MonoBehaviour
 		while (true)
         {
 			coins.text = Player.GetCurrentPlayer().Coins.ToString();
-			yield return new WaitForSeconds((float)1);
+			yield return new WaitForSeconds(1);
 		}
 	}
 

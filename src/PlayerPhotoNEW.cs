@@ -75,7 +75,7 @@ public class PlayerPhotoNEW : MonoBehaviour
 				Texture2D photo = arg0.Photo;
 				// Uses the photo's width over height so the image is not stretched, e.g. 200x100
 				// gives 2.
-				GetComponent<AspectRatioFitter>().aspectRatio = (float)photo.width / (float)photo.height;
+				GetComponent<AspectRatioFitter>().aspectRatio = (float)photo.width / photo.height;
 				image.sprite = Sprite.Create(photo, new Rect(0, 0, photo.width, photo.height), new Vector2(0.5f, 0.5f));
 			}
 		}

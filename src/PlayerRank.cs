@@ -35,8 +35,7 @@ public class PlayerRank : MonoBehaviour
 	public void SetPlayer(Player value)
 	{
         player = value;
-		int rankScore = player.RankScore;
-		Rank playerRank = Rank.GetRankByRankScore(rankScore);
+		Rank playerRank = Rank.GetRankByRankScore(player.RankScore);
 
         // Either text may be left unassigned; each is filled only when present.
         if (title != null)

@@ -72,6 +72,6 @@ public class PlayerRankStats : MonoBehaviour
 
 		// Below the top rank the remainder is negative, so it gives the share of the next rank
 		// already reached, e.g. -30 of 100 gives 0.7; at the top rank the bar is full.
-		progressBar.value = 1f + (float)rankScore / (float)nextRank.Score;
+		progressBar.value = 1f + (float)rankScore / nextRank.Score;
 	}
 }

@@ -25,7 +25,7 @@ public class SearchFriendManager : MonoBehaviour {
         letters[2].text = ".";
         for (int i = 3; i < letters.Length - 1; i++)    //!< Fill letters[] with letters.
         {
-            letters[i].text = ((char)(65 + i - 3)).ToString();
+            letters[i].text = ((char)('A' + i - 3)).ToString();
         }
         letters[letters.Length - 1].text = "#";
 
@@ -54,7 +54,7 @@ public class SearchFriendManager : MonoBehaviour {
             int lastExactIndex = 0;
             while (true)
             {                                               //!< Get needed height.
-                string currentLetter = ((char)(65 + (++counter))).ToString();
+                string currentLetter = ((char)('A' + (++counter))).ToString();
                 if (currentLetter == letter.text || !char.IsLetter(letter.text[0]))
                 {
                     break;

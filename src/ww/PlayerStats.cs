@@ -62,14 +62,14 @@ namespace ww
 					Debug.Log(Mathf.CeilToInt(1.5f));
 					Debug.Log(Mathf.FloorToInt(1.5f));
 
-				this.played.text = string.Format("{0}", playedGames);
-				this.won.text = string.Format("{0}", wonGames);
-				this.lost.text = string.Format("{0}", lostGames);
-				this.rank.text = string.Format("{0}", LeagueType.GetLeagueTypeByID(value.LeagueTypeId).Name.ToUpper() + " LEAGUE");
-				this.coinsEarned.text = string.Format("{0}", value.CoinsEarned.ToString());
-				this.scrollsWon.text = string.Format("{0}", "0");
+				this.played.text = playedGames.ToString();
+				this.won.text = wonGames.ToString();
+				this.lost.text = lostGames.ToString();
+				this.rank.text = LeagueType.GetLeagueTypeByID(value.LeagueTypeId).Name.ToUpper() + " LEAGUE";
+				this.coinsEarned.text = value.CoinsEarned.ToString();
+				this.scrollsWon.text = "0";
 				// With no games played the fill shows half.
-				this.wonBackground.fillAmount = (playedGames != 0) ? ( (float) wonGames / (float) playedGames) : 0.5f;
+				this.wonBackground.fillAmount = (playedGames != 0) ? ( (float) wonGames / playedGames) : 0.5f;
 			}
 			catch
 			{
