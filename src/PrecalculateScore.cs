@@ -31,7 +31,6 @@ public static class PrecalculateScore
 		return CalculatePlayerScore(newPositions.Count) >= 25;
 	}
 
-	// Step 2
 	private static bool ShouldConfirmWordDirection(out int direction, out List<int> positions)
 	{
 		// Board cells are numbered row by row, so position p is row p / 9 and column p % 9.
@@ -82,7 +81,6 @@ public static class PrecalculateScore
 		return direction != -1;
 	}
 
-	// Step 3
 	private static bool ShouldConfirmLettersPositions(List<int> newPositions)
 	{
 		if (GameSessionManager.IsFirstWord())
@@ -119,7 +117,6 @@ public static class PrecalculateScore
 		return false;
 	}
 	
-	// Step 4
 	private static void CheckDirectionWithStep(int step, ref int direction, List<int> positions)
 	{
 		for (int i = positions[0]; i <= positions[positions.Count - 1]; i = i + step)
@@ -132,7 +129,6 @@ public static class PrecalculateScore
 		}
 	}
 
-	// Step 5
 	private static bool ShouldConfirmWord(List<int> newPositions, bool isHorizontalDirection)
 	{
 		if (isHorizontalDirection)
@@ -163,7 +159,6 @@ public static class PrecalculateScore
 		return true;
 	}
 	
-	// Step 6
 	private static int HorizontalWordStartIndex(int letterPosition)
 	{
 		// Moves left while the cell to the left has a letter, stopping at column 0.
@@ -175,7 +170,6 @@ public static class PrecalculateScore
 		return letterPosition;
 	}
 
-	// Step 7
 	private static int VerticalWordStartIndex(int letterPosition)
 	{
 		while (letterPosition - 9 >= 0 && ModelHelper.model.cells[letterPosition - 9].value != string.Empty)
@@ -186,7 +180,6 @@ public static class PrecalculateScore
 		return letterPosition;
 	}
 
-	// Step 8
 	private static void AddLettersToNewHorizontalWord(int startWordPosition, ref string word)
 	{
 		int i = startWordPosition;
@@ -202,7 +195,6 @@ public static class PrecalculateScore
 		}
 	}
 		
-	// Step 9
 	private static void AddLettersToNewVerticalWord(int startPosition, ref string word)
 	{
 		int  i = startPosition;
@@ -220,7 +212,6 @@ public static class PrecalculateScore
 		}
 	}
 
-	// Step 10
 	private static int CalculatePlayerScore(int newPositionsCount)
 	{
 		foreach (int newLetterPosition in precalculateNewLetters)
