@@ -34,17 +34,17 @@ public class DataLoader : MonoBehaviour
         Debug.Log("==============================================");
         dict[datatype] = true;
 
-        bool cached = true;
+        bool isAllLoaded = true;
         foreach (var entry in dict)
         {
             if (!entry.Value)
             {
                 Debug.Log("Not Loaded: " + entry.Key.ToString());
-                cached = false;
+                isAllLoaded = false;
             }
         }
 
-        if (cached && shouldLogin)
+        if (isAllLoaded && shouldLogin)
         {
             shouldLogin = false;
             SceneLoader.SLoadScene("2");

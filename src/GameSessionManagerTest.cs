@@ -127,12 +127,12 @@ public class GameSessionManagerTest: UnityEngine.MonoBehaviour
 	private void SaveTurn(Notification notification)
 	{
 		// True for a skip, false for a played turn.
-		bool shufflingMetod = (bool) notification.data;
+		bool isSkip = (bool) notification.data;
 		GameData gameData = game.Data;
 		Stage currentStage = gameData.stages[gameData.stages.Count - 1];
 		Turn turn = new Turn();
 		turn.playerIndex = game.PlayerIndex;
-		if (!shufflingMetod)
+		if (!isSkip)
 		{
 			for (int i = 0; i < GameSettings.currentTurnNewLetters.Count; i++)
 			{
@@ -157,7 +157,7 @@ public class GameSessionManagerTest: UnityEngine.MonoBehaviour
 
 			List<Turn> turns = gameData.stages[gameData.stages.Count - 1].turns;
 			// Counts skips in a row including this one, e.g. two earlier skips give 3.
-			int flag = 1;
+			int skipsInRow = 1;
 			
 			if (turns.Count > 0)
 			{
@@ -168,15 +168,15 @@ public class GameSessionManagerTest: UnityEngine.MonoBehaviour
 						break;
 					}
 
-					flag++;
+					skipsInRow++;
 				}
 				// Second skip in a row gives new pad letters; third also starts a new stage and
 				// board.
-				if (flag == 2)
+				if (skipsInRow == 2)
 				{
 					letterPad.SkipTurn();
 				}
-				else if (flag == 3)
+				else if (skipsInRow == 3)
 				{
 					letterPad.SkipTurn();
 					GameSettings.isShouldRefreshBoard = true;

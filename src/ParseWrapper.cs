@@ -91,14 +91,14 @@ public class ParseWrapper : Singleton<ParseWrapper>
     {
         DataLoader.shouldLogin = true;
 
-        fbe = Singleton<ParseWrapper>.Instance.StartCoroutine(
-            Singleton<ParseWrapper>.Instance.FBE()
+        fbLoginCoroutine = Singleton<ParseWrapper>.Instance.StartCoroutine(
+            Singleton<ParseWrapper>.Instance.WaitForFBLogin()
         );
 
         FacebookWrapper.Login(FBLoginCallback);
     }
 
-    private IEnumerator FBE()
+    private IEnumerator WaitForFBLogin()
     {
         while (!FB.IsLoggedIn)
         {
@@ -214,7 +214,7 @@ public class ParseWrapper : Singleton<ParseWrapper>
     {
         if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
         {
-            Singleton<ParseWrapper>.Instance.StopCoroutine(fbe);
+            Singleton<ParseWrapper>.Instance.StopCoroutine(fbLoginCoroutine);
             ModalWindowManager.instance.HideSpinner();
         }
     }
@@ -425,5 +425,5 @@ public class ParseWrapper : Singleton<ParseWrapper>
     }
 
     public static string sessionToken;
-    private static Coroutine fbe;
+    private static Coroutine fbLoginCoroutine;
 }
