@@ -70,11 +70,11 @@ public class SearchFriendManager : MonoBehaviour {
             letterHeight += (fbFriendIndex - lastExactIndex) * 0.8786231f - 1.177536f;
 
             Vector3 startPosition = friendController.GetRectOfCellWithIndex(0).position;
-            Vector3 v1 = new Vector3(-0.2f, 2.6f, 90);
-            Vector3 v2 = new Vector3(startPosition.x, startPosition.y - letterHeight, startPosition.z);
+            Vector3 targetPosition = new Vector3(-0.2f, 2.6f, 90);
+            Vector3 friendPosition = new Vector3(startPosition.x, startPosition.y - letterHeight, startPosition.z);
 
             scroll.verticalNormalizedPosition = 1.0f;
-            content.anchoredPosition = (Vector2)scroll.transform.InverseTransformPoint(v1) - (Vector2)scroll.transform.InverseTransformPoint(v2);
+            content.anchoredPosition = (Vector2)scroll.transform.InverseTransformPoint(targetPosition) - (Vector2)scroll.transform.InverseTransformPoint(friendPosition);
         }
     }
 
